@@ -1,0 +1,99 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.IO;
+using System.Globalization;
+
+namespace CYMEVEL.Data.Csv {
+  /// <summary>
+  /// Writes DataTables to csv Files with dynamic column-headers
+  /// </summary>
+  public class CsvDataTableWriter {
+
+    #region export data
+    /// <summary>
+    /// Exports a DataTable into a CSV formatted file with configurable delimiters and quoting
+    /// </summary>
+    /// <param name="table">DataTable to export</param>
+    /// <param name="fileName">Output file path (required if outputStream is null)</param>
+    /// <param name="outputStream">Optional output stream (overrides fileName if specified)</param>
+    /// <param name="enc">Text encoding (defaults to UTF8)</param>
+    /// <param name="cinfo">Culture info for numeric/date formatting (defaults to current culture)</param>
+    /// <param name="delimiter">Field separator character (defaults to semicolon)</param>
+    /// <param name="quote">Quote character for string fields (defaults to double quote)</param>
+    public void ExportDataTable(DataTable table, string fileName = null, Stream outputStream = null, Encoding enc = null, CultureInfo cinfo = null, string delimiter = null, string quote = "\"") {
+      bool created = false;
+      try {
+        if (outputStream == null) {
+          if (String.IsNullOrEmpty(fileName)) throw new ArgumentException("fileName and outputStream are empty");
+          // FileMode.Create truncates an existing file.
+          outputStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+          created = true;
+        }
+        // Semicolon is the default separator, e.g. a row becomes "a";"1";"2,50".
+        if (delimiter == null) {
+          delimiter = ";";
+        }
+        if (enc == null) {
+          enc = Encoding.UTF8;
+        }
+        if (cinfo == null) {
+          cinfo = CultureInfo.CurrentCulture;
+        }
+        // enc is resolved but not passed here, so StreamWriter uses its own default encoding;
+        // disposing the writer also closes a caller-supplied stream.
+        using (StreamWriter wr = new StreamWriter(outputStream)) {
+          bool isFirstRow = true;
+          string[] cols = new string[table.Columns.Count];
+          int i;
+          foreach (DataRow dr in table.Rows) {
+            // The header is written only before the first row, so an empty table produces an empty
+            // output with no header line.
+            if (isFirstRow) {
+              // Write headers
+              for (i = 0; i < table.Columns.Count; i++) {
+                cols[i] = quote + table.Columns[i].ColumnName + quote;
+              }
+              wr.WriteLine(String.Join(delimiter, cols));
+              isFirstRow = false;
+            }
+            for (i = 0; i < cols.Length; i++) {
+              object colVal = dr[i];
+              // Quotes inside values are not escaped, so a value containing the quote character or
+              // delimiter yields ambiguous output.
+              if (Convert.IsDBNull(colVal)) colVal = DBNull.Value;
+              if (colVal is DateTime) {
+                cols[i] = quote + ((DateTime)colVal).ToString(cinfo) + quote;
+              } else if (colVal is long || colVal is ulong || colVal is short || colVal is ushort || colVal is int || colVal is uint) {  // Pseudo check for numeric types, performance optimized
+                // Integer types are written with the current thread culture, not cinfo.
+                cols[i] = quote + Convert.ToInt64(colVal).ToString() + quote;
+              } else if (colVal is float || colVal is double || colVal is decimal) { // Pseude check for double types, perfo optimized
+                // Floating and decimal values are always rounded to two decimals, e.g. 3.456
+                // becomes "3.46" in invariant culture, losing precision on re-import.
+                cols[i] = quote + Convert.ToDecimal(colVal).ToString("0.00", cinfo) + quote;
+              } else {
+                cols[i] = quote + colVal.ToString() + quote;
+              }
+            }
+
+            // Write result
+            wr.WriteLine(String.Join(delimiter, cols));
+          }
+        }
+      } finally {
+        // Write only if not disposed
+        if (created) {
+          // Only a stream opened here is disposed; a stream passed in by the caller is left to the
+          // caller.
+          if (outputStream != null) {
+            // DISPOSE THE FILE STREAM
+            outputStream.Dispose();
+            outputStream = null;
+          }
+        }
+      }
+    }
+    #endregion
+  }
+}
