@@ -367,7 +367,7 @@ namespace CYMEVEL.Data.Csv {
               // row's values.
               currentRowValues = new object[table.Columns.Count];
             }
-            int vals = csv.ColumnCount > currentRowValues.Length ? currentRowValues.Length : colCount;
+            int vals = csv.Parser.Record.Length;
             vals += iCellCount;
             // Extra cells beyond the table width are dropped and the row is logged with only its
             // RowIndex set.
@@ -378,7 +378,7 @@ namespace CYMEVEL.Data.Csv {
             }
             // Set primary key?
             if (bSetId) currentRowValues[0] = rowCounter;
-            for (int i = iCellCount; i < ((csv.Parser.Record.Length < vals) ? csv.Parser.Record.Length : vals); i++) {
+            for (int i = iCellCount; i < vals; i++) {
               object value = DBNull.Value;
               string curVal = csv.Parser.Record[i - iCellCount];
               // ColIndex is the table column index, which includes the id column offset when one

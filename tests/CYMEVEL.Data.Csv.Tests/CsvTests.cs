@@ -1,0 +1,129 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CYMEVEL.Data.Csv;
+using Xunit;
+
+public class CsvTests : IDisposable
+{
+    private readonly string dir = Directory.CreateTempSubdirectory("csvtests").FullName;
+    private static readonly CultureInfo De = new CultureInfo("de-DE");
+
+    public void Dispose() => Directory.Delete(dir, true);
+
+    private string File(string name, string text)
+    {
+        string path = Path.Combine(dir, name);
+        System.IO.File.WriteAllText(path, text);
+        return path;
+    }
+
+    private CsvDataTableReader Reader() => new CsvDataTableReader { CultureInfo = De };
+
+    [Fact]
+    public void Read_DetectsTypesDelimiterAndErrors()
+    {
+        var reader = Reader();
+        var t = reader.Read(File("orders.csv", "Name;Amount;Date\nAlpha;12,75;02.01.2024\nBeta;;03.01.2024;wide\n"));
+        Assert.Equal("orders", t.TableName);
+        Assert.Equal(new[] { typeof(string), typeof(decimal), typeof(DateTime) }, t.Columns.Cast<DataColumn>().Select(c => c.DataType));
+        Assert.Equal(12.75m, t.Rows[0]["Amount"]);
+        Assert.Equal(new DateTime(2024, 1, 3), t.Rows[1]["Date"]);
+        Assert.Equal(DBNull.Value, t.Rows[1]["Amount"]);
+        // the wide row is logged as a whole, the empty cell with its column
+        Assert.Equal(new[] { "1/-1", "1/1" }, reader.ConversionErrors.Select(e => e.RowIndex + "/" + e.ColIndex));
+
+        var fromStream = Reader().Read(new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes("A,B\n1,x\n"))));
+        Assert.Equal(2, fromStream.Columns.Count);
+        Assert.Equal("", fromStream.TableName);
+        var fixedDelimiter = new CsvDataTableReader { CultureInfo = De, Delimiter = "|" }.Read(new FileInfo(File("p.csv", "A|B\n1|2\n")));
+        Assert.Equal(2m, fixedDelimiter.Rows[0]["B"]);
+    }
+
+    [Fact]
+    public void Read_KeysHeadersAndBadData()
+    {
+        string path = File("k.csv", "Name;Code\nA;1\nB;2\n");
+        var withRowId = new CsvDataTableReader { CultureInfo = De, RowIdColumnName = "RowId" }.Read(path);
+        Assert.Equal("RowId", withRowId.PrimaryKey.Single().ColumnName);
+        Assert.Equal(new object[] { 1, "B", 2m }, withRowId.Rows[1].ItemArray);
+
+        var withId = Reader().Read(File("i.csv", "ID;Name\n7;A\n"));
+        Assert.Equal("ID", withId.PrimaryKey.Single().ColumnName);
+
+        var noHeader = new CsvDataTableReader { CultureInfo = De, NoHeader = true }.Read(path);
+        Assert.Equal(new[] { "Column1", "Column2" }, noHeader.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        Assert.Equal(3, noHeader.Rows.Count);
+
+        string bad = File("b.csv", "A;B\nx\"y;1\n");
+        Assert.ThrowsAny<Exception>(() => Reader().Read(bad));
+        var tolerant = new CsvDataTableReader { CultureInfo = De, AllowBadData = true }.Read(bad);
+        Assert.Equal(1, tolerant.Rows.Count);
+    }
+
+    [Fact]
+    public void Read_IntoGivenTable()
+    {
+        string path = File("g.csv", "Name;Code\nA;1\n");
+        var csvTable = Reader().Read(path);
+        Assert.Same(csvTable, Reader().Read(path, csvTable));
+        Assert.Equal(2, csvTable.Rows.Count);
+
+        var template = new DataTable();
+        template.Columns.Add("Name", typeof(string));
+        template.Columns.Add("Code", typeof(string));
+        var filled = Reader().Read(path, template);
+        Assert.NotSame(template, filled);
+        Assert.Equal("1", filled.Rows[0]["Code"]);
+        Assert.Empty(template.Rows);
+    }
+
+    [Fact]
+    public void DataSet_JoinsTablesAndRows()
+    {
+        CultureInfo.CurrentCulture = De;
+        string orders = File("orders_2024.csv", "OrderId;Customer;Note\nO'1;Ann;\nO2;Bob;x\n");
+        string items = File("items_2024.csv", "OrderId;Article\nO'1;Pen\nO'1;Ink\nO2;Cup\n");
+        var set = new CsvDataSet(new[] { orders, items }, "OrderId", tableNameRegex: "^([a-z]+)_");
+        Assert.Equal(new[] { "orders", "items" }, set.Tables.Cast<DataTable>().Select(t => t.TableName));
+        CsvDataRow first = set.First();
+        Assert.Equal(2, set.Count());
+        // the table name prefix finds "items"; the quote in O'1 is doubled in the filter
+        Assert.Equal(new[] { "Pen", "Ink" }, first.QueryChildRows("it").Select(r => (string)r["Article"]));
+        var dict = first.ToDictionary();
+        Assert.Equal("Ann", dict["{Customer}"]);
+        Assert.False(dict.ContainsKey("{Note}"));
+    }
+
+    [Fact]
+    public void Writer_ExportsToStreamAndFile()
+    {
+        var t = new DataTable();
+        t.Columns.Add("Name", typeof(string));
+        t.Columns.Add("Amount", typeof(decimal));
+        t.Columns.Add("Count", typeof(int));
+        t.Rows.Add("A", 2.5m, 3);
+        var ms = new MemoryStream();
+        new CsvDataTableWriter().ExportDataTable(t, outputStream: ms, cinfo: De, delimiter: ",", quote: "'");
+        Assert.Equal("'Name','Amount','Count'\n'A','2,50','3'\n".Replace("\n", Environment.NewLine), Encoding.UTF8.GetString(ms.ToArray()));
+
+        string path = Path.Combine(dir, "out.csv");
+        new CsvDataTableWriter().ExportDataTable(t, path, cinfo: CultureInfo.InvariantCulture);
+        Assert.Equal("\"A\";\"2.50\";\"3\"", System.IO.File.ReadAllLines(path)[1]);
+    }
+
+    [Fact]
+    public void Mistakes_AreReported()
+    {
+        CultureInfo.CurrentCulture = De;
+        string path = File("m.csv", "OrderId;Name\nO1;A\n");
+        Assert.Throws<ArgumentException>(() => new CsvDataSet(new[] { path }, "").First().QueryChildRows("m"));
+        Assert.Throws<ArgumentNullException>(() => new CsvDataSet(new[] { path }, "OrderId").First().QueryChildRows("nothing"));
+        Assert.Throws<ArgumentException>(() => new CsvDataTableReader { CultureInfo = De, AutoDetectColumns = false }.Read(path));
+        Assert.Throws<ArgumentException>(() => new CsvDataTableReader { CultureInfo = CultureInfo.InvariantCulture }.Read(path));
+        Assert.Throws<ArgumentException>(() => new CsvDataTableWriter().ExportDataTable(new DataTable()));
+    }
+}
