@@ -59,7 +59,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         {
             //Client data
             if (String.IsNullOrEmpty(m_config.UserName)) m_config.UserName = m_config.MailAddress;
-            if (String.IsNullOrEmpty(m_config.MailAddress) && m_config.UserName.Contains("@")) m_config.MailAddress = m_config.UserName;
+            if (String.IsNullOrEmpty(m_config.MailAddress) && m_config.UserName != null && m_config.UserName.Contains("@")) m_config.MailAddress = m_config.UserName;
 
             //Domain\\user
             if (m_config.UserName != null && m_config.UserName.Contains("\\"))
@@ -619,10 +619,10 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 useFolderCache = this.m_useFolderCache;
             }
 
-            if (this.m_useFolderCache)
+            ExchangeFolderCache folderCache = null;
+            if (useFolderCache.Value)
             {
                 String key = mb == null ? "nomb" : mb.Address;
-                ExchangeFolderCache folderCache = null;
                 lock (m_syncObject)
                 {
                     if (m_folderCacheDic.ContainsKey(key))
@@ -683,6 +683,13 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                             throw new System.Exception("Cannot find folder " + folderElements[n]);
                         }
                     }
+                }
+            }
+            if (folderCache != null)
+            {
+                lock (m_syncObject)
+                {
+                    folderCache[folderPath] = fi;
                 }
             }
             return fi;
