@@ -9,6 +9,9 @@ namespace Belveza.Ftp4Elo.Configuration
 
         public string Alias { get; set; }
 
+        // The folder the job imports from.
+        public string Path { get; set; }
+
         public override string ToString()
         {
             return Alias;

@@ -20,6 +20,11 @@ namespace Belveza.Ftp4Elo.Configuration.UI
 
         public event EventHandler FlagsChanged;
 
+        protected void OnFlagsChanged()
+        {
+            FlagsChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         public Branding Branding
         {
             get { return Branding.GetBranding(); }
@@ -39,7 +44,7 @@ namespace Belveza.Ftp4Elo.Configuration.UI
 
         public Form MainForm { get; set; }
 
-        public object DataSource { get; set; }
+        public virtual object DataSource { get; set; }
 
         public Control InnertCtxControl { get; protected set; }
 

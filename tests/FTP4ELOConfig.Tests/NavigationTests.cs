@@ -1,0 +1,175 @@
+using Belveza.Ftp4Elo.Configuration;
+using Belveza.Ftp4Elo.Configuration.UI.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Docking;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FTP4ELOConfig.Tests
+{
+    // Tree, dock panels, New/Edit/Delete on the real FormMain (needs DISPLAY).
+    public class NavigationTests : IDisposable
+    {
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "ftp4elo-" + Guid.NewGuid());
+        private DialogResult m_answer = DialogResult.Yes;
+
+        public NavigationTests()
+        {
+            Directory.CreateDirectory(m_dir);
+            File.WriteAllText(ServerXml, "<Server><ImportDirectories><ImportDir><Alias>Invoices</Alias></ImportDir><ImportDir><Alias>Orders</Alias></ImportDir></ImportDirectories></Server>");
+            File.WriteAllText(Path.Combine(m_dir, "mail.json"), "{}");
+            Environment.CurrentDirectory = m_dir;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+            XtraMessageBox.Answer = (t, c, b) => m_answer;
+        }
+
+        private string ServerXml => Path.Combine(m_dir, "Server.xml");
+
+        public void Dispose()
+        {
+            XtraMessageBox.Answer = null;
+            FormObjectEdit.Answer = null;
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.Dispose();
+        }
+
+        private static T Field<T>(FormMain form, string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+        private FormMain Open()
+        {
+            Program.ServerConfig = ServerConfig.FromFile(ServerXml);
+            FormMain form = new FormMain();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static Control Choose(FormMain form, string caption)
+        {
+            TreeList tree = Field<TreeList>(form, "tvExplorer");
+            tree.FocusedNode = tree.Nodes[0].Nodes.First(n => n.GetDisplayText(0) == caption);
+            return (Control)Field<DockManager>(form, "dockManager1").ActivePanel.Tag;
+        }
+
+        private static string[] Tabs(FormMain form) => Field<DockManager>(form, "dockManager1").Panels.Select(p => p.Text).ToArray();
+
+        private static void Select(Control jobs, int row)
+        {
+            DataGridView grid = (DataGridView)jobs.Controls[0];
+            grid.ClearSelection();
+            grid.Rows[row].Selected = true;
+        }
+
+        private static void Click(FormMain form, string item) => Field<BarButtonItem>(form, item).PerformClick();
+
+        [Fact]
+        public void Tree_ShowsParts_ChoosingOpensOrBringsForward()
+        {
+            using (FormMain form = Open())
+            {
+                Assert.Equal(new[] { "Import jobs", "Service FTP4ELO", "mail" }, Field<TreeList>(form, "tvExplorer").Nodes[0].Nodes.Select(n => n.GetDisplayText(0)));
+                Control jobs = Choose(form, "Import jobs");
+                Choose(form, "Service FTP4ELO");
+                Assert.Same(jobs, Choose(form, "Import jobs"));
+                Assert.Equal(new[] { "Navigation", "Import jobs", "Service FTP4ELO" }, Tabs(form));
+            }
+        }
+
+        [Fact]
+        public void NewEditDelete_WhereSupported_ChangeJobs_SaveWrites()
+        {
+            using (FormMain form = Open())
+            {
+                BarButtonItem edit = Field<BarButtonItem>(form, "btnEdit");
+                Choose(form, "Service FTP4ELO");
+                Assert.Equal(BarItemVisibility.Never, edit.Visibility);
+                Control jobs = Choose(form, "Import jobs");
+                Assert.True(edit.Enabled);
+
+                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "Payments"; ((ImportDir)job).Path = "/in"; return DialogResult.OK; };
+                Click(form, "btnNew");
+                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "Invoices2"; return DialogResult.OK; };
+                Select(jobs, 0);
+                Click(form, "btnEdit");
+                Select(jobs, 1);
+                Click(form, "btnDelete");
+                Click(form, "btnSave");
+                Assert.Equal(new[] { "Invoices2", "Payments/in" }, ServerConfig.FromFile(ServerXml).ImportDirectories.Select(d => d.Alias + d.Path));
+            }
+        }
+
+        [Theory]
+        [InlineData("btnNew")]
+        [InlineData("btnEdit")]
+        [InlineData("btnDelete")]
+        public void CancelledOrRefused_ChangesNothing(string button)
+        {
+            using (FormMain form = Open())
+            {
+                Select(Choose(form, "Import jobs"), 0);
+                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "X"; return DialogResult.Cancel; };
+                m_answer = DialogResult.No;
+                Click(form, button);
+                Assert.Equal(new[] { "Invoices", "Orders" }, Program.ServerConfig.ImportDirectories.Select(d => d.Alias));
+                Assert.False(Program.ServerConfig.IsDirty);
+            }
+        }
+
+        [Fact]
+        public void JsonConfig_PasswordStoredEncrypted_Saved()
+        {
+            using (FormMain form = Open())
+            {
+                object config = ((PropertyGrid)Choose(form, "mail")).SelectedObject;
+                TypeDescriptor.GetProperties(config)["Password"].SetValue(config, "Secret1");
+                Assert.True(Field<BarButtonItem>(form, "btnSave").Enabled);
+                Click(form, "btnSave");
+                string json = File.ReadAllText(Path.Combine(m_dir, "mail.json"));
+                Assert.Contains("\"Password\": \"{AES}", json);
+                Assert.DoesNotContain("Secret1", json);
+            }
+        }
+
+        [Fact]
+        public void OpenPanels_RestoredAtNextStart()
+        {
+            FormMain form = Open();
+            Choose(form, "Import jobs");
+            Choose(form, "mail");
+            form.Close();
+
+            using (FormMain again = Open())
+            {
+                Assert.Equal(new[] { "Navigation", "Import jobs", "mail" }, Tabs(again));
+            }
+        }
+
+        [Fact]
+        public void CloseAll_LeavesNavigation()
+        {
+            using (FormMain form = Open())
+            {
+                Choose(form, "Import jobs");
+                Choose(form, "mail");
+                typeof(FormMain).GetMethod("CloseAllDockTabs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                Assert.Equal(new[] { "Navigation" }, Tabs(form));
+            }
+        }
+
+        [Fact]
+        public void ServicePanel_ShowsStateOrError()
+        {
+            using (FormMain form = Open())
+            {
+                Assert.StartsWith("Service FTP4ELO: error: ", Choose(form, "Service FTP4ELO").Controls.OfType<Label>().Single().Text);
+            }
+        }
+    }
+}
