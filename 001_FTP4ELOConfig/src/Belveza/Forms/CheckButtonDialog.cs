@@ -1,28 +1,64 @@
 using System;
 using System.Collections;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 
 namespace Belveza.Forms
 {
     /// <summary>
-    /// A dialog with a check box per option and OK/Cancel. Placeholder until issue 6: FTP4ELOConfig: File menu exports, import of jobs, and documentation.
+    /// A dialog with a check box per option and OK/Cancel; a check box writes its state to the "Checked" column of its option's row.
     /// </summary>
     public class CheckButtonDialog : OptionDialog
     {
-        private const string Todo = "issue 6: FTP4ELOConfig: File menu exports, import of jobs, and documentation";
+        private readonly FlowLayoutPanel m_options = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
+        private readonly Label m_prompt = new Label { Dock = DockStyle.Top, Height = 25 };
+        private DataTable m_table = new ObjectDataTable(new object[0]);
 
         public CheckButtonDialog()
         {
-            throw new NotImplementedException(Todo);
+            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+            buttons.Controls.AddRange(new Control[] { cancel, ok });
+            Controls.AddRange(new Control[] { m_options, m_prompt, buttons });
+            AcceptButton = ok;
+            CancelButton = cancel;
+            Padding = new Padding(10, 10, 10, 0);
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
         }
 
+        /// <summary>
+        /// The indexes of the checked options.
+        /// </summary>
         public IList SelectedValues
         {
-            get { throw new NotImplementedException(Todo); }
+            get { return Enumerable.Range(0, m_table.Rows.Count).Where(i => (bool)m_table.Rows[i]["Checked"]).Cast<object>().ToList(); }
         }
 
         public void SetOptions(string[] options)
         {
-            throw new NotImplementedException(Todo);
+            SetOptions(new ObjectDataTable(options));
+        }
+
+        internal void SetOptions(DataTable table)
+        {
+            m_table = table;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            m_prompt.Text = PromptText;
+            foreach (DataRow row in m_table.Rows)
+            {
+                CheckBox box = new CheckBox { Text = (string)row["Caption"], Checked = (bool)row["Checked"], AutoSize = true };
+                box.CheckedChanged += (sender, args) => row["Checked"] = box.Checked;
+                m_options.Controls.Add(box);
+            }
+            ClientSize = new Size(390, Math.Min(600, 95 + 26 * m_table.Rows.Count));
+            base.OnLoad(e);
         }
     }
 }

@@ -1,34 +1,41 @@
-using System;
 using System.Collections;
 using System.Data;
+using System.Linq;
 
 namespace Belveza.Forms
 {
     /// <summary>
-    /// A table of objects, each with a check and a caption. Placeholder until issue 6: FTP4ELOConfig: File menu exports, import of jobs, and documentation.
+    /// A table of objects, a row each with its check (column "Checked"), its caption (column "Caption", at first its ToString) and the object (column "Object").
     /// </summary>
     public class ObjectDataTable : DataTable
     {
-        private const string Todo = "issue 6: FTP4ELOConfig: File menu exports, import of jobs, and documentation";
-
         public ObjectDataTable(IEnumerable objects)
         {
-            throw new NotImplementedException(Todo);
+            Columns.Add("Checked", typeof(bool));
+            Columns.Add("Caption", typeof(string));
+            Columns.Add("Object", typeof(object));
+            foreach (object item in objects)
+                Rows.Add(false, item?.ToString(), item);
         }
 
         public void CheckAll()
         {
-            throw new NotImplementedException(Todo);
+            foreach (DataRow row in Rows)
+                row["Checked"] = true;
         }
 
         public void PutCaptionCheck(object item, string caption, bool isChecked)
         {
-            throw new NotImplementedException(Todo);
+            foreach (DataRow row in Rows.Cast<DataRow>().Where(r => r["Object"] == item))
+            {
+                row["Caption"] = caption;
+                row["Checked"] = isChecked;
+            }
         }
 
         public object[] GetCheckedObjects()
         {
-            throw new NotImplementedException(Todo);
+            return Rows.Cast<DataRow>().Where(r => (bool)r["Checked"]).Select(r => r["Object"]).ToArray();
         }
     }
 }

@@ -1,0 +1,149 @@
+using Belveza.Forms;
+using Belveza.Ftp4Elo.Configuration;
+using Belveza.Ftp4Elo.Configuration.UI;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
+using PdfSharp.Pdf.IO;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FTP4ELOConfig.Tests
+{
+    // The File group's jobs on the real FormMain (needs DISPLAY).
+    public class FileMenuTests : IDisposable
+    {
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        private readonly string m_docs = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        private readonly string m_export = Ftp4EloGlobals.ExportPath;
+        private readonly List<string> m_said = new List<string>();
+        private readonly FormMain m_form;
+        private Action<Form> m_check;
+
+        public FileMenuTests()
+        {
+            Directory.CreateDirectory(Path.Combine(m_dir, "scripts"));
+            Directory.CreateDirectory(Path.Combine(m_export, "x"));
+            File.WriteAllText(Path.Combine(m_dir, "scripts", "a.js"), "");
+            File.WriteAllText(Path.Combine(m_dir, "Server.xml"), "<Server><ImportDirectories><ImportDir><Id>1</Id><Alias>Invoices</Alias></ImportDir><ImportDir><Id>2</Id><Alias>In/Out</Alias>" +
+                "<Path>io</Path></ImportDir></ImportDirectories><DataSources><DataSource><JdbcUrl>jdbc:h2:erp</JdbcUrl><Password>secret42</Password></DataSource></DataSources></Server>");
+            Environment.CurrentDirectory = m_dir;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+            XtraMessageBox.Answer = (text, caption, buttons) => { m_said.Add(caption + ": " + text); return DialogResult.OK; };
+            Program.ServerConfig = ServerConfig.FromFile(Path.Combine(m_dir, "Server.xml"));
+            m_form = new FormMain();
+            m_form.Show();
+        }
+
+        public void Dispose()
+        {
+            m_form.Dispose();
+            Directory.Delete(m_dir, true);
+            Directory.Delete(m_export, true);
+        }
+
+        private static ServerConfig Config => Program.ServerConfig;
+
+        private T Field<T>(string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_form);
+
+        // Accepts each dialog; opening the result fails under Mono.
+        private void Click(string item)
+        {
+            using (Timer timer = new Timer { Interval = 100, Enabled = true })
+            {
+                Form answered = null;
+                timer.Tick += (sender, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != m_form && f != answered && f.Visible);
+                    if (dialog is CheckButtonDialog)
+                        m_check(dialog);
+                    if (dialog != null)
+                        ((IButtonControl)(answered = dialog).AcceptButton).PerformClick();
+                };
+                try
+                {
+                    Field<BarItem>(item).PerformClick();
+                }
+                catch (Win32Exception)
+                {
+                }
+            }
+        }
+
+        [Fact]
+        public void ConfigAsZip_HoldsFolder_ErrorShown()
+        {
+            Click("miExportConfigAsZip");
+            using (ZipArchive zip = ZipFile.OpenRead(Directory.GetFiles(m_dir, "ExportConfig_*.zip").Single()))
+                Assert.Equal(new[] { "scripts/a.js", "Server.xml" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n));
+            Assert.Equal("INFO: ZIP file has been created!", m_said.Single());
+
+            typeof(FormMain).GetMethod("exportConfigDirAsZip", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_form, new object[] { Path.Combine(m_dir, "no", "x.zip"), false });
+            Assert.StartsWith("ERROR: Error while exporting to ZIP:", m_said.Last());
+        }
+
+        [Fact]
+        public void EnvironmentAsText_SortedNameTabValue()
+        {
+            Click("miExportEnvAsText");
+            string[] lines = File.ReadAllLines(Path.Combine(m_docs, "DDIEnv.txt"));
+            File.Delete(Path.Combine(m_docs, "DDIEnv.txt"));
+            Assert.Contains(lines, l => l.StartsWith("env.PATH\t"));
+            Assert.Contains("sys.ServerConfigFile\t" + Config.FileName, lines);
+            Assert.Equal(lines.OrderBy(l => l.Split('\t')[0]), lines);
+        }
+
+        [Fact]
+        public void ExportImportJobs_SelectedAsFiles_NeedsList()
+        {
+            Click("miExportImportJobs");
+            Assert.Equal("PROBLEM: Import job control not focused", m_said.Single());
+
+            Field<TreeList>("tvExplorer").FocusedNode = Field<TreeList>("tvExplorer").Nodes[0].Nodes[0];
+            DataGridView grid = (DataGridView)Ftp4EloConfigDashboard.GetInstance().ControlImportDirs.Controls[0];
+            grid.ClearSelection();
+            grid.Rows[1].Selected = true;
+            Click("miExportImportJobs");
+            Assert.Single(Directory.GetFiles(m_export, "*.xml", SearchOption.AllDirectories));
+            Assert.Equal("io", ImportDir.FromFile(Path.Combine(Directory.GetDirectories(m_export, "ImportJobs_Export_*").Single(), "In_Out", "2.xml")).Path);
+        }
+
+        [Fact]
+        public void ImportJob_CheckedOnesReplaceOrJoin()
+        {
+            new ImportDir { Id = "1", Alias = "Invoices", Path = "new" }.Save(Path.Combine(m_export, "x", "1.xml"));
+            new ImportDir { Id = "3", Alias = "Payments" }.Save(Path.Combine(m_export, "3.xml"));
+            string shown = null;
+            m_check = dialog =>
+            {
+                CheckBox[] boxes = dialog.Controls[0].Controls.OfType<CheckBox>().ToArray();
+                shown = string.Join(",", boxes.Select(b => b.Text + "=" + b.Checked).OrderBy(t => t));
+                boxes.First(b => !b.Checked).Checked = true;
+            };
+            Click("miImportImportJob");
+            Assert.Equal("Invoices (will be overwritten)=False,Payments=True", shown);
+            Assert.Equal("In/Out io,Invoices new,Payments ", string.Join(",", Config.ImportDirectories.Select(j => j.Alias + " " + j.Path).OrderBy(t => t)));
+            Assert.True(Config.IsDirty);
+        }
+
+        [Fact]
+        public void Documentation_PdfWithoutPasswords()
+        {
+            Click("miDocumentation");
+            string file = Directory.GetFiles(m_docs, "DDIDoc_*.pdf").OrderBy(File.GetLastWriteTime).Last();
+            string text = Encoding.ASCII.GetString(PdfReader.Open(file).Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue);
+            File.Delete(file);
+            foreach (string part in new[] { Config.FileName, "Invoices", "Path: io", "jdbc:h2:erp" })
+                Assert.Contains(part, text);
+            Assert.DoesNotContain("secret42", text);
+        }
+    }
+}
