@@ -799,7 +799,7 @@ namespace FTP4ELOConfig
             {
                 IDataObject clipboardData = Clipboard.GetDataObject();
                 DataObjectEx dataObject = new DataObjectEx(clipboardData);
-                if (dataObject != null)
+                if (clipboardData == null)
                     return;
 
                 try
@@ -834,15 +834,15 @@ namespace FTP4ELOConfig
                                 if (!string.IsNullOrEmpty(targetDir))
                                 {
                                     string targetFile = Path.Combine(targetDir, Path.GetFileName(fileNames[index]));
-                                    using (FileStream stream = new FileStream(targetFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
-                                    {
-                                        content.WriteTo(stream);
-                                    }
-
                                     string status = "CREATED";
                                     if (File.Exists(targetFile))
                                     {
                                         status = "UPDATED";
+                                    }
+
+                                    using (FileStream stream = new FileStream(targetFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                                    {
+                                        content.WriteTo(stream);
                                     }
                                     report.AppendLine(fileNames[index] + " --> " + status);
                                 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace CYMEVEL.Data.Common
 {
     /// <summary>
-    /// The data sources offered to a query editor (issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture)).
+    /// The data sources offered to a query editor.
     /// </summary>
     public class DataSourceList : List<DataSource>
     {

@@ -1,15 +1,15 @@
-using System;
+using System.IO;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
     /// <summary>
-    /// The saved queries of the query designer. Placeholder until issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture).
+    /// The saved queries of the query designer: a folder of .sql files, "queries" in the home where none is given.
     /// </summary>
     public class DataQueryManager
     {
         public DataQueryManager(string queriesPath)
         {
-            throw new NotImplementedException("issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture)");
+            QueriesPath = queriesPath ?? Path.Combine(Ftp4EloGlobals.HomePath, "queries");
         }
 
         public string QueriesPath { get; private set; }

@@ -1,22 +1,23 @@
 using iwantedue.Windows.Forms;
-using System;
 using System.Windows.Forms;
 
 namespace Belveza.Runtime.InteropServices.MAPI
 {
     /// <summary>
-    /// The clipboard's data as Outlook puts it there. Placeholder until issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture).
+    /// The clipboard's data as Outlook puts it there (the files of a mail), read through OutlookDataObject.
     /// </summary>
     public class DataObjectEx
     {
+        private readonly IDataObject m_data;
+
         public DataObjectEx(IDataObject data)
         {
-            throw new NotImplementedException("issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture)");
+            m_data = data;
         }
 
         public static implicit operator OutlookDataObject(DataObjectEx dataObject)
         {
-            throw new NotImplementedException("issue 8: FTP4ELOConfig: development tools (Eclipse, password, query designer, PowerShell, Outlook paste, screen capture)");
+            return new OutlookDataObject(dataObject.m_data);
         }
     }
 }
