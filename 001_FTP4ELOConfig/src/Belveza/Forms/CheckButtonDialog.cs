@@ -12,23 +12,7 @@ namespace Belveza.Forms
     /// </summary>
     public class CheckButtonDialog : OptionDialog
     {
-        private readonly FlowLayoutPanel m_options = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
-        private readonly Label m_prompt = new Label { Dock = DockStyle.Top, Height = 25 };
         private DataTable m_table = new ObjectDataTable(new object[0]);
-
-        public CheckButtonDialog()
-        {
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.AddRange(new Control[] { m_options, m_prompt, buttons });
-            AcceptButton = ok;
-            CancelButton = cancel;
-            Padding = new Padding(10, 10, 10, 0);
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-        }
 
         /// <summary>
         /// The indexes of the checked options.
@@ -50,7 +34,6 @@ namespace Belveza.Forms
 
         protected override void OnLoad(EventArgs e)
         {
-            m_prompt.Text = PromptText;
             foreach (DataRow row in m_table.Rows)
             {
                 CheckBox box = new CheckBox { Text = (string)row["Caption"], Checked = (bool)row["Checked"], AutoSize = true };
