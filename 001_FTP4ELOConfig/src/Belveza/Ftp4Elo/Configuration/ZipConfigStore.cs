@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
@@ -9,24 +8,12 @@ namespace Belveza.Ftp4Elo.Configuration
     public static class ZipConfigStore
     {
         /// <summary>
-        /// Writes zipFile with every file below configDir, named by its path relative to configDir (below basePath where one is given).
+        /// Writes zipFile with every file below configDir, named by its path relative to basePath, or to configDir where
+        /// basePath is null. The files are listed before the zip is made, so a zip inside the folder leaves itself out.
         /// </summary>
         public static void Build(string configDir, string zipFile, string basePath)
         {
-            string[] files = Directory.GetFiles(configDir, "*", SearchOption.AllDirectories);
-            using (ZipArchive zip = new ZipArchive(File.Create(zipFile), ZipArchiveMode.Create))
-            {
-                foreach (string file in files)
-                {
-                    string name = Path.Combine(basePath ?? "", file.Substring(configDir.Length).TrimStart('\\', '/'));
-                    ZipArchiveEntry entry = zip.CreateEntry(name.Replace('\\', '/'));
-                    entry.LastWriteTime = File.GetLastWriteTime(file);
-                    using (Stream source = File.OpenRead(file), target = entry.Open())
-                    {
-                        source.CopyTo(target);
-                    }
-                }
-            }
+            new ZipUtils().ProcessFiles(Directory.GetFiles(configDir, "*", SearchOption.AllDirectories), zipFile, basePath ?? configDir);
         }
     }
 }

@@ -19,17 +19,20 @@ namespace Belveza.Ftp4Elo.Configuration
         public FileShare FileShareMode { get; set; } = FileShare.Read;
 
         /// <summary>
-        /// Zips the files, each under its path below basePath, or under its name where basePath is null.
+        /// Writes zipFile (replacing one that is there) with the files, each under its path below basePath, or under
+        /// its name where basePath is null, with its time.
         /// </summary>
         public void ProcessFiles(string[] files, string zipFile, string basePath)
         {
-            using (ZipArchive archive = ZipFile.Open(zipFile, ZipArchiveMode.Create))
+            using (ZipArchive archive = new ZipArchive(File.Create(zipFile), ZipArchiveMode.Create))
             {
                 foreach (string file in files)
                 {
                     string name = basePath == null ? Path.GetFileName(file) : Path.GetFullPath(file).Substring(Path.GetFullPath(basePath).Length).TrimStart('\\', '/');
+                    ZipArchiveEntry entry = archive.CreateEntry(name.Replace('\\', '/'));
+                    entry.LastWriteTime = File.GetLastWriteTime(file);
                     using (Stream source = new FileStream(file, FileMode.Open, FileAccess.Read, FileShareMode))
-                    using (Stream target = archive.CreateEntry(name.Replace('\\', '/')).Open())
+                    using (Stream target = entry.Open())
                     {
                         source.CopyTo(target);
                     }
