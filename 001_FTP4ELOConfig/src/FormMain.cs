@@ -675,7 +675,6 @@ namespace FTP4ELOConfig
 
                 using (WebClient client = new WebClient())
                 {
-                    string listUrl = updateUrl + "dirlist.php?product=ddi4elo";
                     List<string> channels = new List<string>();
                     if (!string.IsNullOrEmpty(Program.UpdateChannel))
                     {
@@ -688,6 +687,7 @@ namespace FTP4ELOConfig
 
                     foreach (string channel in channels)
                     {
+                        string listUrl = updateUrl + "dirlist.php?product=ddi4elo";
                         if (!string.IsNullOrEmpty(channel))
                         {
                             listUrl = listUrl + "&subdir=" + channel;
@@ -1265,6 +1265,7 @@ namespace FTP4ELOConfig
                 using (XWebClient client = new XWebClient())
                 {
                     string zipFile = Path.Combine(Ftp4EloGlobals.RepositoryPath, fileName);
+                    Directory.CreateDirectory(Ftp4EloGlobals.RepositoryPath);
                     client.DownloadFile(downloadUrl, zipFile);
 
                     ZipUtils zipUtils = new ZipUtils();

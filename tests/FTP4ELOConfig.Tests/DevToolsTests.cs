@@ -108,12 +108,12 @@ public class DevToolsTests : IDisposable
     [Fact]
     public void QueryDesigner()
     {
-        string port = new Random().Next(20000, 40000).ToString(), pg = m_dir + "-pg", sql = "SELECT v, {K} FROM t WHERE k = {K}";
+        string port = new Random().Next(20000, 40000).ToString(), pg = m_dir + "-pg", sql = "SELECT v, {K} FROM t WHERE k = {K} AND v > {M}";
         string su = "postgres -c \"PATH=" + Directory.GetDirectories("/usr/lib/postgresql").Max() + "/bin:$PATH; pg_ctl -D " + pg;
         m_made.Add(pg);
         Run("su", su.Replace("pg_ctl", "initdb") + " -U dev -A trust && pg_ctl -D " + pg + " -l " + pg + "/log -w -o '-p " + port + " -k " + pg + " -h 127.0.0.1' start && psql -h " + pg + " -p "
             + port + " -U dev postgres -c 'CREATE TABLE t AS SELECT n::text AS k, n * 10 AS v FROM generate_series(1, 3) n'\"");
-        Make(G.PropertyBagsPath + "/bag" + port, "# test\nK = 2\n");
+        Make(G.PropertyBagsPath + "/bag" + port, "# test\nK = 2\nM = 10\n");
         ServerConfig.FromFile(Make(m_dir + "/q.xml", "<Server><DataSources><DataSource><JdbcUrl>jdbc:postgresql://127.0.0.1:" + port
             + "/postgres?user=dev</JdbcUrl></DataSource></DataSources></Server>"));
         m_made.Add(new DataQueryManager(null).QueriesPath + "/q" + port + ".sql");

@@ -81,12 +81,15 @@ namespace FTP4ELOConfig.Tests
         [Fact]
         public void ConfigAsZip_HoldsFolder_ErrorShown()
         {
+            Action<string> export = file => typeof(FormMain).GetMethod("exportConfigDirAsZip", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_form, new object[] { file, false });
             Click("miExportConfigAsZip");
-            using (ZipArchive zip = ZipFile.OpenRead(Directory.GetFiles(m_dir, "ExportConfig_*.zip").Single()))
+            string made = Directory.GetFiles(m_dir, "ExportConfig_*.zip").Single();
+            export(made); // once more onto the same zip
+            using (ZipArchive zip = ZipFile.OpenRead(made))
                 Assert.Equal(new[] { "scripts/a.js", "Server.xml" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n));
-            Assert.Equal("INFO: ZIP file has been created!", m_said.Single());
+            Assert.Equal(new[] { "INFO: ZIP file has been created!", "INFO: ZIP file has been created!" }, m_said);
 
-            typeof(FormMain).GetMethod("exportConfigDirAsZip", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_form, new object[] { Path.Combine(m_dir, "no", "x.zip"), false });
+            export(Path.Combine(m_dir, "no", "x.zip"));
             Assert.StartsWith("ERROR: Error while exporting to ZIP:", m_said.Last());
         }
 
@@ -128,8 +131,10 @@ namespace FTP4ELOConfig.Tests
                 shown = string.Join(",", boxes.Select(b => b.Text + "=" + b.Checked).OrderBy(t => t));
                 boxes.First(b => !b.Checked).Checked = true;
             };
+            Field<TreeList>("tvExplorer").FocusedNode = Field<TreeList>("tvExplorer").Nodes[0].Nodes[0];
             Click("miImportImportJob");
             Assert.Equal("Invoices (will be overwritten)=False,Payments=True", shown);
+            Assert.Equal(Config.ImportDirectories, ((DataGridView)Ftp4EloConfigDashboard.GetInstance().ControlImportDirs.Controls[0]).Rows.Cast<DataGridViewRow>().Select(r => r.DataBoundItem));
             Assert.Equal("In/Out io,Invoices new,Payments ", string.Join(",", Config.ImportDirectories.Select(j => j.Alias + " " + j.Path).OrderBy(t => t)));
             Assert.True(Config.IsDirty);
         }

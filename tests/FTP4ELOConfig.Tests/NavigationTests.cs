@@ -97,7 +97,10 @@ namespace FTP4ELOConfig.Tests
                 Click(form, "btnNew");
                 FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "Invoices2"; return DialogResult.OK; };
                 Select(jobs, 0);
+                int redrawn = -1;
+                ((BindingSource)((DataGridView)jobs.Controls[0]).DataSource).ListChanged += (s, e) => redrawn = e.NewIndex;
                 Click(form, "btnEdit");
+                Assert.Equal(0, redrawn);
                 Select(jobs, 1);
                 Click(form, "btnDelete");
                 Click(form, "btnSave");
@@ -119,6 +122,24 @@ namespace FTP4ELOConfig.Tests
                 Click(form, button);
                 Assert.Equal(new[] { "Invoices", "Orders" }, Program.ServerConfig.ImportDirectories.Select(d => d.Alias));
                 Assert.False(Program.ServerConfig.IsDirty);
+            }
+        }
+
+        [Fact]
+        public void CellLeftUnchanged_NotDirty_TypedChangeIs()
+        {
+            using (FormMain form = Open())
+            {
+                DataGridView grid = (DataGridView)Choose(form, "Import jobs").Controls[0];
+                foreach (string typed in new[] { null, "x" })
+                {
+                    grid.CurrentCell = grid[grid.Columns["Path"].Index, 1];
+                    grid.BeginEdit(true);
+                    if (typed != null)
+                        grid.EditingControl.Text = typed;
+                    grid.CurrentCell = grid[0, 0];
+                    Assert.Equal(typed != null, Program.ServerConfig.IsDirty);
+                }
             }
         }
 

@@ -28,7 +28,7 @@ namespace FTP4ELOConfig.Tests
             Clean();
             Environment.CurrentDirectory = Path.GetTempPath(); // another test's folder may be gone
             Zip("ddi4elo/old/ddi4elo_0.5.0.0_20200101.zip", "a");
-            Zip("ddi4elo/main/ddi4elo_9.1.0.0_20250301.zip", "UpdateInstaller.exe");
+            Zip("ddi4elo/ddi4elo_9.1.0.0_20250301.zip", "UpdateInstaller.exe");
             Zip("ddi4elo/beta/ddi4elo_9.2.0.0_20250401.zip", "a");
             Zip("jdk/jdk-17.0.12_windows-x64.zip", "jdk-17.0.12/a");
             Zip("jdk/jdk-21.0.4_windows-x64.zip", "jdk-21.0.4/a", "b/c");
@@ -117,7 +117,7 @@ namespace FTP4ELOConfig.Tests
         [Fact]
         public void UpdateCheck_OffersNewerNewestFirst_StartsInstaller()
         {
-            Program.UpdateChannel = "main,beta";
+            Program.UpdateChannel = "beta,";
             List<string> offered = null;
             Click("Update", d => offered = All<RadioButton>(d).Select((r, i) => (r.Checked = i == 1) + r.Text.Split(' ')[0]).ToList());
 
@@ -138,7 +138,6 @@ namespace FTP4ELOConfig.Tests
             if (pick < 0)
                 m_server.Stop();
             Program.UpdateChannel = channel;
-            Directory.CreateDirectory(Ftp4EloGlobals.RepositoryPath);
             Click(handler, d => All<RadioButton>(d)[pick].Checked = true);
 
             Assert.StartsWith(said.Replace("~", Path.GetTempPath()).Replace("@", Ftp4EloGlobals.HomePath), Assert.Single(m_said));

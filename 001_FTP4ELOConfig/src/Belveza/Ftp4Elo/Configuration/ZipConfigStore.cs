@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
@@ -9,11 +10,12 @@ namespace Belveza.Ftp4Elo.Configuration
     {
         /// <summary>
         /// Writes zipFile with every file below configDir, named by its path relative to basePath, or to configDir where
-        /// basePath is null. The files are listed before the zip is made, so a zip inside the folder leaves itself out.
+        /// basePath is null. A zip inside the folder leaves itself out.
         /// </summary>
         public static void Build(string configDir, string zipFile, string basePath)
         {
-            new ZipUtils().ProcessFiles(Directory.GetFiles(configDir, "*", SearchOption.AllDirectories), zipFile, basePath ?? configDir);
+            string[] files = Directory.GetFiles(configDir, "*", SearchOption.AllDirectories).Where(f => Path.GetFullPath(f) != Path.GetFullPath(zipFile)).ToArray();
+            new ZipUtils().ProcessFiles(files, zipFile, basePath ?? configDir);
         }
     }
 }

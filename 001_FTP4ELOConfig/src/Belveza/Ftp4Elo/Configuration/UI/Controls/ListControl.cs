@@ -11,12 +11,18 @@ namespace Belveza.Ftp4Elo.Configuration.UI.Controls
     public class ListControl : UserControl
     {
         protected readonly BindingSource m_source = new BindingSource();
+        private object m_editedValue;
         protected readonly DataGridView m_grid = new DataGridView { Dock = DockStyle.Fill, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false, AllowUserToDeleteRows = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
 
         public ListControl()
         {
             m_grid.DataSource = m_source;
-            m_grid.CellValueChanged += (sender, e) => OnChanged();
+            m_grid.CellBeginEdit += (sender, e) => m_editedValue = m_grid[e.ColumnIndex, e.RowIndex].FormattedValue;
+            m_grid.CellValueChanged += (sender, e) =>
+            {
+                if (!Equals(m_grid[e.ColumnIndex, e.RowIndex].FormattedValue, m_editedValue))
+                    OnChanged();
+            };
             Controls.Add(m_grid);
         }
 

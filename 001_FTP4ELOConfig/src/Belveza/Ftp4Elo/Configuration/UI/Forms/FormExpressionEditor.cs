@@ -1,5 +1,7 @@
 using Belveza.Forms;
 using CYMEVEL.Data.Common;
+using Npgsql;
+using NpgsqlTypes;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -92,6 +94,8 @@ namespace Belveza.Ftp4Elo.Configuration.UI.Forms
                             DbParameter parameter = command.CreateParameter();
                             parameter.ParameterName = name;
                             parameter.Value = value;
+                            if (parameter is NpgsqlParameter)
+                                ((NpgsqlParameter)parameter).NpgsqlDbType = NpgsqlDbType.Unknown; // the server infers its type
                             command.Parameters.Add(parameter);
                         }
                         return "@" + name;
