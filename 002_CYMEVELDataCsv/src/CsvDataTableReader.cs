@@ -86,19 +86,16 @@ namespace CYMEVEL.Data.Csv {
           convertedData = true;
           data = str;
         } else {
-          // remove all spaces to ease the convert[XYZ] methods
-          str = str.Replace(" ", String.Empty);
           if (type.Equals(typeof(decimal))) {
             decimal dec;
             // Using TryParse instead of Convert because of Format Exception
             // Notice that we also use the provided CultureInfo
-            convertedData = decimal.TryParse(str, NumberStyles.Any, m_cultureInfo, out dec);
+            convertedData = decimal.TryParse(str.Replace(" ", String.Empty), NumberStyles.Any, m_cultureInfo, out dec);
             if (convertedData) data = dec;
           } else if (type.Equals(typeof(DateTime))) {
             DateTime date;
-            // Dates are tried before decimals during detection, so strings that parse as both
-            // become DateTime columns.
-            convertedData = DateTime.TryParse(str, m_cultureInfo, DateTimeStyles.None, out date);
+            // Only the culture's own date patterns count, so decimals such as 1,5 are no dates.
+            convertedData = DateTime.TryParseExact(str, m_cultureInfo.DateTimeFormat.GetAllDateTimePatterns(), m_cultureInfo, DateTimeStyles.None, out date);
             if (convertedData) data = date;
           } else {
             try {
@@ -229,7 +226,7 @@ namespace CYMEVEL.Data.Csv {
     /// <param name="fileName">Optional: File name value (only for logging purposes)</param>
     /// <returns></returns>
     public CsvDataTable Read(Stream stm, DataTable table = null, string fileName = null) {
-      using (StreamReader reader = new StreamReader(stm)) {
+      using (StreamReader reader = new StreamReader(stm, m_encoding)) {
         return Read(reader, table, fileName);
       }
     }
@@ -325,7 +322,6 @@ namespace CYMEVEL.Data.Csv {
               if (headers.Count == 0) {
                 for (int i = 0; i < csv.ColumnCount; i++) {
                   headers.Add("Column" + (i + 1));
-                  colTypes.Add(typeof(string));
                 }
               }
               // Detection is mandatory when building a new table; disabling it or using the
@@ -362,11 +358,8 @@ namespace CYMEVEL.Data.Csv {
               else if (table.Columns.Contains("ID")) table.PrimaryKey = new DataColumn[] { table.Columns["ID"] };
               bCreatingDataTable = false;
             }
-            if (currentRowValues == null) {
-              // The buffer is reused across rows; cells not written in this row keep the previous
-              // row's values.
-              currentRowValues = new object[table.Columns.Count];
-            }
+            // A fresh buffer per row: cells the row does not have stay null and become DBNull.
+            currentRowValues = new object[table.Columns.Count];
             int vals = csv.Parser.Record.Length;
             vals += iCellCount;
             // Extra cells beyond the table width are dropped and the row is logged with only its

@@ -36,14 +36,13 @@ namespace CYMEVEL.Data.Csv {
           delimiter = ";";
         }
         if (enc == null) {
-          enc = Encoding.UTF8;
+          enc = new UTF8Encoding(false);
         }
         if (cinfo == null) {
           cinfo = CultureInfo.CurrentCulture;
         }
-        // enc is resolved but not passed here, so StreamWriter uses its own default encoding;
-        // disposing the writer also closes a caller-supplied stream.
-        using (StreamWriter wr = new StreamWriter(outputStream)) {
+        // The writer leaves the stream open; the finally block disposes only a stream opened here.
+        using (StreamWriter wr = new StreamWriter(outputStream, enc, 1024, true)) {
           bool isFirstRow = true;
           string[] cols = new string[table.Columns.Count];
           int i;
@@ -60,8 +59,7 @@ namespace CYMEVEL.Data.Csv {
             }
             for (i = 0; i < cols.Length; i++) {
               object colVal = dr[i];
-              // Quotes inside values are not escaped, so a value containing the quote character or
-              // delimiter yields ambiguous output.
+              // Quotes inside values are doubled (unless the quote is empty).
               if (Convert.IsDBNull(colVal)) colVal = DBNull.Value;
               if (colVal is DateTime) {
                 cols[i] = quote + ((DateTime)colVal).ToString(cinfo) + quote;
@@ -73,7 +71,7 @@ namespace CYMEVEL.Data.Csv {
                 // becomes "3.46" in invariant culture, losing precision on re-import.
                 cols[i] = quote + Convert.ToDecimal(colVal).ToString("0.00", cinfo) + quote;
               } else {
-                cols[i] = quote + colVal.ToString() + quote;
+                cols[i] = quote + (String.IsNullOrEmpty(quote) ? colVal.ToString() : colVal.ToString().Replace(quote, quote + quote)) + quote;
               }
             }
 

@@ -115,6 +115,26 @@ public class CsvTests : IDisposable
         Assert.Equal("\"A\";\"2.50\";\"3\"", System.IO.File.ReadAllLines(path)[1]);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void RoundTrip_KeepsValuesAndTypes(bool noHeader)
+    {
+        var t = Reader().Read(File("r.csv", "Name;Price;Date;Code\nAnn;1,5;02.01.2024;A1\nDan;3\n"));
+        Assert.Equal(new object[] { "Dan", 3m, DBNull.Value, DBNull.Value }, t.Rows[1].ItemArray);
+        t.Rows.Add("M\u00fcller; \"the\" best", 12.5m, new DateTime(2024, 1, 2, 14, 30, 0), "B2");
+        var latin1 = Encoding.GetEncoding("ISO-8859-1");
+        var ms = new MemoryStream();
+        new CsvDataTableWriter().ExportDataTable(t, outputStream: ms, enc: latin1, cinfo: De);
+        Assert.True(ms.CanRead);
+        byte[] bytes = ms.ToArray();
+        // without a header the writer's header line is cut off
+        if (noHeader) bytes = bytes.Skip(Array.IndexOf(bytes, (byte)'\n') + 1).ToArray();
+        var back = new CsvDataTableReader { CultureInfo = De, Encoding = latin1, NoHeader = noHeader }.Read(new MemoryStream(bytes));
+        Assert.Equal(new[] { typeof(string), typeof(decimal), typeof(DateTime), typeof(string) }, back.Columns.Cast<DataColumn>().Select(c => c.DataType));
+        Assert.Equal(t.Rows.Cast<DataRow>().Select(r => r.ItemArray), back.Rows.Cast<DataRow>().Select(r => r.ItemArray));
+    }
+
     [Fact]
     public void Mistakes_AreReported()
     {
