@@ -207,7 +207,6 @@ namespace DevExpress.XtraBars.Ribbon
 		public RibbonPage() { Groups = new DXCollection<RibbonPageGroup>(g => g.Page = this, () => Ribbon?.Changed()); }
 		public string Text { get => text; set { text = value ?? ""; Ribbon?.Changed(); } }
 		public string Name { get; set; }
-		public bool Visible { get; set; } = true;
 		public DXCollection<RibbonPageGroup> Groups { get; }
 	}
 
@@ -218,7 +217,6 @@ namespace DevExpress.XtraBars.Ribbon
 		public RibbonPageGroup() { ItemLinks = new BarItemLinkCollection(() => Page?.Ribbon?.Changed()); }
 		public string Text { get => text; set { text = value ?? ""; Page?.Ribbon?.Changed(); } }
 		public string Name { get; set; }
-		public bool Visible { get; set; } = true;
 		public BarItemLinkCollection ItemLinks { get; }
 	}
 
@@ -261,10 +259,10 @@ namespace DevExpress.XtraBars.Ribbon
 			var old = tabs.TabPages.Cast<TabPage>().ToList();
 			tabs.TabPages.Clear();
 			old.ForEach(t => t.Dispose());
-			foreach (var p in Pages.Where(p => p.Visible))
+			foreach (var p in Pages)
 			{
 				var flow = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false, AutoScroll = true };
-				foreach (var g in p.Groups.Where(g => g.Visible)) flow.Controls.Add(new GroupView(g, this));
+				foreach (var g in p.Groups) flow.Controls.Add(new GroupView(g, this));
 				var tp = new TabPage(p.Text);
 				tp.Controls.Add(flow);
 				tabs.TabPages.Add(tp);

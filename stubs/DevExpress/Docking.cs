@@ -27,7 +27,6 @@ namespace DevExpress.XtraBars.Docking
 		public DockPanelCancelEventArgs(DockPanel panel) : base(panel) { }
 		public bool Cancel { get; set; }
 	}
-	public delegate void DockPanelCancelEventHandler(object sender, DockPanelCancelEventArgs e);
 
 	public class ActivePanelChangedEventArgs : DockPanelEventArgs
 	{
@@ -76,7 +75,6 @@ namespace DevExpress.XtraBars.Docking
 					if (host.GetTabRect(i).Contains(e.Location) && host.TabPages[i].Tag is DockPanel p)
 					{
 						if (e.Button == MouseButtons.Right) ShowMenu(p, host, e.Location);
-						else if (e.Button == MouseButtons.Middle) p.Close();
 					}
 			};
 		}
@@ -111,7 +109,6 @@ namespace DevExpress.XtraBars.Docking
 			}
 		}
 		public event ActivePanelChangedEventHandler ActivePanelChanged;
-		public event DockPanelCancelEventHandler ClosingPanel;
 		public event DockPanelEventHandler ClosedPanel;
 		public event DockPanelEventHandler RegisterDockPanel;
 		public event PopupMenuShowingEventHandler PopupMenuShowing;
@@ -124,7 +121,7 @@ namespace DevExpress.XtraBars.Docking
 			return p;
 		}
 		public void BeginInit() { init++; }
-		public void EndInit() { if (--init > 0) return; init = 0; foreach (var p in List.ToList()) Place(p, null); }
+		public void EndInit() { if (--init > 0) return; init = 0; foreach (var p in List.ToList()) Place(p); }
 
 		internal DockPanel Create(DockingStyle dock)
 		{
@@ -140,12 +137,12 @@ namespace DevExpress.XtraBars.Docking
 		{
 			p.Manager = this;
 			if (!List.Contains(p)) List.Add(p);
-			Place(p, null);
+			Place(p);
 		}
 		internal IEnumerable<DockPanel> Ordered() =>
 			List.Where(p => p.Page == null).Concat(host.TabPages.Cast<TabPage>().Select(t => t.Tag as DockPanel).Where(p => p != null && List.Contains(p)));
 
-		internal void Place(DockPanel p, DockPanel after)
+		internal void Place(DockPanel p)
 		{
 			if (form == null || init > 0 || !List.Contains(p)) { p.ApplyDock(); return; }
 			if (p.Dock == DockingStyle.Fill || p.Dock == DockingStyle.Float)
@@ -157,7 +154,6 @@ namespace DevExpress.XtraBars.Docking
 					host.TabPages.Add(p.Page);
 					p.Page.Controls.Add(p);
 				}
-				if (after?.Page != null && after != p) MoveTab(p, host.TabPages.IndexOf(after.Page) + 1);
 			}
 			else
 			{
@@ -188,9 +184,6 @@ namespace DevExpress.XtraBars.Docking
 		}
 		internal void Close(DockPanel p)
 		{
-			var e = new DockPanelCancelEventArgs(p);
-			ClosingPanel?.Invoke(this, e);
-			if (e.Cancel) return;
 			if (p.Page != null) RemovePage(p); else p.Parent?.Controls.Remove(p);
 			List.Remove(p);
 			if (active == p) ActivePanel = host.SelectedTab?.Tag as DockPanel;
@@ -215,24 +208,10 @@ namespace DevExpress.XtraBars.Docking
 		int? drag;
 
 		public DockPanel() { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true); }
-		public DockManager DockManager => Manager;
 		public Guid ID { get; set; } = Guid.NewGuid();
 		public Size OriginalSize { get; set; }
 		public ControlContainer ControlContainer => Controls.OfType<ControlContainer>().FirstOrDefault();
-		public new DockingStyle Dock { get => dock; set { dock = value; if (Manager != null) Manager.Place(this, null); else ApplyDock(); } }
-		public void DockAsTab(DockPanel panel)
-		{
-			dock = DockingStyle.Fill;
-			Manager = Manager ?? panel?.Manager;
-			Manager?.Register(this);
-			Manager?.Place(this, panel);
-		}
-		public new void Show()
-		{
-			Visible = true;
-			Manager?.Register(this);
-			if (Manager != null) Manager.ActivePanel = this;
-		}
+		public new DockingStyle Dock { get => dock; set { dock = value; if (Manager != null) Manager.Place(this); else ApplyDock(); } }
 		public void Close() { if (Manager != null) Manager.Close(this); else Parent?.Controls.Remove(this); }
 
 		internal void SetDock(DockingStyle d) => dock = d;

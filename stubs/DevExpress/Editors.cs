@@ -23,7 +23,6 @@ namespace DevExpress.XtraEditors
 		readonly Form form; Icon icon;
 		public FormIconOptions(Form form) { this.form = form; }
 		public Icon Icon { get => icon; set { icon = value; if (value != null) form.Icon = value; } }
-		public Image Image { get; set; }
 	}
 }
 
@@ -51,7 +50,6 @@ namespace DevExpress.XtraGrid
 	{
 		internal readonly DataGridView Grid = new DataGridView { Dock = DockStyle.Fill };
 		public GridControl() { Controls.Add(Grid); MainView = new BaseView(this); }
-		public object DataSource { get => Grid.DataSource; set => Grid.DataSource = value; }
 		public BaseView MainView { get; }
 		public BaseView FocusedView => MainView;
 	}
@@ -63,7 +61,6 @@ namespace DevExpress.XtraGrid.Views.Base
 	{
 		readonly GridControl grid;
 		public BaseView(GridControl grid) { this.grid = grid; }
-		public GridControl GridControl => grid;
 		public bool IsEditing => grid.Grid.IsCurrentCellInEditMode;
 		public void CloseEditor() => grid.Grid.EndEdit();
 	}

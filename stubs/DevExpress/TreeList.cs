@@ -22,24 +22,21 @@ namespace DevExpress.XtraTreeList
 
 	public class TreeListOptionsBehavior { public bool Editable { get; set; } = true; public bool EnableFiltering { get; set; } }
 	public class TreeListOptionsView { public bool ShowColumns { get; set; } = true; public bool ShowIndicator { get; set; } = true; public bool ShowHorzLines { get; set; } = true; public bool ShowVertLines { get; set; } = true; }
-	public class TreeListOptionsSelection { public bool EnableAppearanceFocusedRow { get; set; } = true; public bool EnableAppearanceFocusedCell { get; set; } = true; public bool MultiSelect { get; set; } }
+	public class TreeListOptionsSelection { public bool EnableAppearanceFocusedRow { get; set; } = true; public bool EnableAppearanceFocusedCell { get; set; } = true; }
 	public class TreeListAppearanceCollection { public AppearanceObject FocusedRow { get; } = new AppearanceObject(); public AppearanceObject HideSelectionRow { get; } = new AppearanceObject(); }
 
 	public class TreeList : Control, ISupportInitialize
 	{
 		internal readonly TreeView View = new TreeView { Dock = DockStyle.Fill, HideSelection = false, BorderStyle = BorderStyle.None };
-		ImageList images, selectImages;
+		ImageList selectImages;
 		TreeListNode focused;
 		public TreeList()
 		{
 			Controls.Add(View);
 			Nodes = new TreeListNodes(this, View.Nodes);
 			View.AfterSelect += (s, e) => SetFocused(e.Node?.Tag as TreeListNode);
-			View.KeyDown += (s, e) => OnKeyDown(e);
 			View.KeyUp += (s, e) => OnKeyUp(e);
-			View.MouseDown += (s, e) => OnMouseDown(e);
 			View.MouseUp += (s, e) => OnMouseUp(e);
-			View.DoubleClick += (s, e) => OnDoubleClick(e);
 		}
 		public TreeListNodes Nodes { get; }
 		public TreeListColumnCollection Columns { get; } = new TreeListColumnCollection();
@@ -47,8 +44,7 @@ namespace DevExpress.XtraTreeList
 		public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
 		public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
 		public TreeListAppearanceCollection Appearance { get; } = new TreeListAppearanceCollection();
-		public ImageList ImageList { get => images; set { images = value; View.ImageList = selectImages ?? images; } }
-		public ImageList SelectImageList { get => selectImages; set { selectImages = value; View.ImageList = selectImages ?? images; } }
+		public ImageList SelectImageList { get => selectImages; set { selectImages = value; View.ImageList = selectImages; } }
 		public ImageList StateImageList { get; set; }
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 
@@ -65,9 +61,6 @@ namespace DevExpress.XtraTreeList
 			(parentNode?.Nodes ?? Nodes).Tnc.Add(node.Tn);
 			return node;
 		}
-		public void ClearNodes() { View.Nodes.Clear(); CheckFocus(); }
-		public void BeginUpdate() => View.BeginUpdate();
-		public void EndUpdate() => View.EndUpdate();
 		public void BeginInit() { }
 		public void EndInit() { }
 
@@ -94,7 +87,6 @@ namespace DevExpress.XtraTreeList
 			FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(old, node));
 		}
 		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); View.Focus(); }
-		protected override void OnContextMenuStripChanged(EventArgs e) { base.OnContextMenuStripChanged(e); View.ContextMenuStrip = ContextMenuStrip; }
 	}
 }
 
@@ -130,26 +122,14 @@ namespace DevExpress.XtraTreeList.Nodes
 		}
 		public TreeList TreeList { get; }
 		public TreeListNodes Nodes { get; }
-		public TreeListNode ParentNode => Tn.Parent?.Tag as TreeListNode;
 		public object Tag { get; set; }
 		public int ImageIndex { get => Tn.ImageIndex; set => Tn.ImageIndex = value; }
 		public int SelectImageIndex { get => Tn.SelectedImageIndex; set => Tn.SelectedImageIndex = value; }
-		public int StateImageIndex { get; set; } = -1;
-		public bool Expanded { get => Tn.IsExpanded; set { if (value) Tn.Expand(); else Tn.Collapse(); } }
 		public void Expand() => Tn.Expand();
 		public void Expand(bool all) { if (all) Tn.ExpandAll(); else Tn.Expand(); }
-		public void Collapse() => Tn.Collapse();
 
 		public object GetValue(object column) { int i = TreeList.ColumnIndex(column); return i >= 0 && i < values.Length ? values[i] : null; }
 		public string GetDisplayText(object column) => GetValue(column)?.ToString() ?? "";
-		public void SetValue(object column, object value)
-		{
-			int i = TreeList.ColumnIndex(column);
-			if (i < 0) return;
-			if (i >= values.Length) Array.Resize(ref values, i + 1);
-			values[i] = value;
-			if (i == TreeList.DisplayColumn()) Tn.Text = value?.ToString() ?? "";
-		}
 	}
 
 	public class TreeListNodes : IEnumerable<TreeListNode>
@@ -157,9 +137,7 @@ namespace DevExpress.XtraTreeList.Nodes
 		readonly TreeList tree;
 		internal readonly TreeNodeCollection Tnc;
 		internal TreeListNodes(TreeList tree, TreeNodeCollection tnc) { this.tree = tree; Tnc = tnc; }
-		public int Count => Tnc.Count;
 		public TreeListNode this[int index] => (TreeListNode)Tnc[index].Tag;
-		public void Remove(TreeListNode node) { Tnc.Remove(node.Tn); tree.CheckFocus(); }
 		public void Clear() { Tnc.Clear(); tree.CheckFocus(); }
 		public IEnumerator<TreeListNode> GetEnumerator() => Tnc.Cast<TreeNode>().Select(n => (TreeListNode)n.Tag).ToList().GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

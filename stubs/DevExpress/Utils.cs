@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 
 namespace DevExpress.Utils
@@ -23,13 +22,12 @@ namespace DevExpress.Utils
 		protected override void ClearItems() { base.ClearItems(); changed?.Invoke(); }
 	}
 
-	public class AppearanceOptions { public bool UseBackColor { get; set; } public bool UseForeColor { get; set; } public bool UseFont { get; set; } }
+	public class AppearanceOptions { public bool UseBackColor { get; set; } public bool UseForeColor { get; set; } }
 
 	public class AppearanceObject
 	{
 		public Color BackColor { get; set; }
 		public Color ForeColor { get; set; }
-		public Font Font { get; set; }
 		public AppearanceOptions Options { get; } = new AppearanceOptions();
 	}
 
@@ -69,9 +67,7 @@ namespace DevExpress.Utils.Svg
 	[Serializable]
 	public class SvgImage
 	{
-		public SvgImage() { }
 		public SvgImage(byte[] data) { Data = data; }
-		public SvgImage(Stream stream) { var m = new MemoryStream(); stream.CopyTo(m); Data = m.ToArray(); }
 		public byte[] Data { get; set; }
 	}
 }
@@ -89,7 +85,6 @@ namespace DevExpress.Utils.Menu
 		public string Caption { get; set; }
 		public Image Image { get; set; }
 		public bool BeginGroup { get; set; }
-		public bool Enabled { get; set; } = true;
 		public event EventHandler Click;
 
 		internal static void Fill(ToolStripItemCollection target, IEnumerable<DXMenuItem> items)
@@ -97,7 +92,7 @@ namespace DevExpress.Utils.Menu
 			foreach (var i in items)
 			{
 				if (i.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
-				var v = new ToolStripMenuItem(i.Caption, i.Image) { Enabled = i.Enabled };
+				var v = new ToolStripMenuItem(i.Caption, i.Image);
 				if (i is DXPopupMenu s) Fill(v.DropDownItems, s.Items);
 				else v.Click += (o, e) => i.Click?.Invoke(i, e);
 				target.Add(v);

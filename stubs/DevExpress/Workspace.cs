@@ -30,7 +30,6 @@ namespace DevExpress.Utils
 
 		public void CaptureWorkspace(string name, bool overwrite = true)
 		{
-			if (!overwrite && workspaces.ContainsKey(name)) return;
 			var ws = new XElement("Workspace", new XAttribute("Name", name));
 			var m = DockManager.For(TargetControl);
 			if (m != null)
@@ -56,7 +55,6 @@ namespace DevExpress.Utils
 			try { if (File.Exists(path)) root = XElement.Load(path); } catch { }
 			if (root == null || root.Name != "Workspaces") root = new XElement("Workspaces");
 			var old = root.Elements("Workspace").FirstOrDefault(w => (string)w.Attribute("Name") == name);
-			if (old != null && !overwrite) return;
 			old?.Remove();
 			root.Add(new XElement(workspaces[name]));
 			root.Save(path);
@@ -69,7 +67,7 @@ namespace DevExpress.Utils
 				if (!File.Exists(path)) return false;
 				var ws = XElement.Load(path).Elements("Workspace").FirstOrDefault(w => (string)w.Attribute("Name") == name);
 				if (ws == null) return false;
-				if (overwrite || !workspaces.ContainsKey(name)) workspaces[name] = ws;
+				workspaces[name] = ws;
 				return true;
 			}
 			catch { return false; }

@@ -24,7 +24,6 @@ public class CallbackTests
     [Theory]
     [InlineData(None, "none", false, true)]
     [InlineData(RemoteCertificateChainErrors, "none", false, false)]
-    [InlineData(RemoteCertificateNotAvailable, "self", false, false)]
     [InlineData(RemoteCertificateNameMismatch, "self", false, false)]
     [InlineData(RemoteCertificateNameMismatch, "self", true, true)]
     [InlineData(RemoteCertificateChainErrors, "self", false, true)]

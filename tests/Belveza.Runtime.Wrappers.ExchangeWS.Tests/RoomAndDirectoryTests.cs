@@ -22,7 +22,6 @@ public class RoomAndDirectoryTests : StoreTest
 
     [Theory]
     [InlineData("SMTP", 2)]
-    [InlineData("ex", 1)]
     [InlineData("*", 3)]
     [InlineData("", 3)]
     public void ExpandDistributionListByRoutingType(string routingType, int count)

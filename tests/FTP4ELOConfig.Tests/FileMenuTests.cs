@@ -2,11 +2,9 @@ using Belveza.Forms;
 using Belveza.Ftp4Elo.Configuration;
 using Belveza.Ftp4Elo.Configuration.UI;
 using DevExpress.XtraBars;
-using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using PdfSharp.Pdf.IO;
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.IO.Compression;
@@ -19,40 +17,31 @@ using Xunit;
 namespace FTP4ELOConfig.Tests
 {
     // The File group's jobs on the real FormMain (needs DISPLAY).
-    public class FileMenuTests : IDisposable
+    public class FileMenuTests : FormMainTest
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string m_docs = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
         private readonly string m_export = Ftp4EloGlobals.ExportPath;
-        private readonly List<string> m_said = new List<string>();
         private readonly FormMain m_form;
         private Action<Form> m_check;
 
-        public FileMenuTests()
+        public FileMenuTests() : base("<Server><ImportDirectories><ImportDir><Id>1</Id><Alias>Invoices</Alias></ImportDir><ImportDir><Id>2</Id><Alias>In/Out</Alias>" +
+            "<Path>io</Path></ImportDir></ImportDirectories><DataSources><DataSource><JdbcUrl>jdbc:h2:erp</JdbcUrl><Password>secret42</Password></DataSource></DataSources></Server>")
         {
             Directory.CreateDirectory(Path.Combine(m_dir, "scripts"));
             Directory.CreateDirectory(Path.Combine(m_export, "x"));
             File.WriteAllText(Path.Combine(m_dir, "scripts", "a.js"), "");
-            File.WriteAllText(Path.Combine(m_dir, "Server.xml"), "<Server><ImportDirectories><ImportDir><Id>1</Id><Alias>Invoices</Alias></ImportDir><ImportDir><Id>2</Id><Alias>In/Out</Alias>" +
-                "<Path>io</Path></ImportDir></ImportDirectories><DataSources><DataSource><JdbcUrl>jdbc:h2:erp</JdbcUrl><Password>secret42</Password></DataSource></DataSources></Server>");
-            Environment.CurrentDirectory = m_dir;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-            XtraMessageBox.Answer = (text, caption, buttons) => { m_said.Add(caption + ": " + text); return DialogResult.OK; };
-            Program.ServerConfig = ServerConfig.FromFile(Path.Combine(m_dir, "Server.xml"));
-            m_form = new FormMain();
-            m_form.Show();
+            m_form = Open();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            m_form.Dispose();
-            Directory.Delete(m_dir, true);
+            base.Dispose();
             Directory.Delete(m_export, true);
         }
 
         private static ServerConfig Config => Program.ServerConfig;
 
-        private T Field<T>(string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_form);
+        private T Field<T>(string name) => Field<T>(m_form, name);
 
         // Accepts each dialog; opening the result fails under Mono.
         private void Click(string item)
@@ -87,10 +76,10 @@ namespace FTP4ELOConfig.Tests
             export(made); // once more onto the same zip
             using (ZipArchive zip = ZipFile.OpenRead(made))
                 Assert.Equal(new[] { "scripts/a.js", "Server.xml" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n));
-            Assert.Equal(new[] { "INFO: ZIP file has been created!", "INFO: ZIP file has been created!" }, m_said);
+            Assert.Equal(new[] { "ZIP file has been created!", "ZIP file has been created!" }, m_said);
 
             export(Path.Combine(m_dir, "no", "x.zip"));
-            Assert.StartsWith("ERROR: Error while exporting to ZIP:", m_said.Last());
+            Assert.StartsWith("Error while exporting to ZIP:", m_said.Last());
         }
 
         [Fact]
@@ -108,7 +97,7 @@ namespace FTP4ELOConfig.Tests
         public void ExportImportJobs_SelectedAsFiles_NeedsList()
         {
             Click("miExportImportJobs");
-            Assert.Equal("PROBLEM: Import job control not focused", m_said.Single());
+            Assert.Equal("Import job control not focused", m_said.Single());
 
             Field<TreeList>("tvExplorer").FocusedNode = Field<TreeList>("tvExplorer").Nodes[0].Nodes[0];
             DataGridView grid = (DataGridView)Ftp4EloConfigDashboard.GetInstance().ControlImportDirs.Controls[0];

@@ -1,19 +1,13 @@
 using Belveza.Forms;
-using Belveza.Ftp4Elo.Configuration;
-using Belveza.Ftp4Elo.Configuration.UI.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
-using FTP4ELOConfig;
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -21,26 +15,13 @@ using Xunit;
 namespace FTP4ELOConfig.Tests
 {
     // The jobs of the main window, driven on the real FormMain (needs DISPLAY).
-    public class FormMainTests : IDisposable
+    public class FormMainTests : FormMainTest
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "ftp4elo-" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> m_asked = new List<string>();
-        private DialogResult m_answer = DialogResult.Yes;
-
-        public FormMainTests()
+        public FormMainTests() : base(Xml("Invoices"))
         {
-            Directory.CreateDirectory(m_dir);
-            File.WriteAllText(ServerXml, Xml("Invoices"));
-            Environment.CurrentDirectory = m_dir;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-            XtraMessageBox.Answer = (text, caption, buttons) => { m_asked.Add(text); return m_answer; };
         }
 
-        private string ServerXml => Path.Combine(m_dir, "Server.xml");
-
         private static string Xml(string alias) => "<Server><ImportDirectories><ImportDir><Id>1</Id><Alias>" + alias + "</Alias></ImportDir></ImportDirectories></Server>";
-
-        private static T Field<T>(FormMain form, string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
         private static void Pump(Func<bool> until, int milliseconds)
         {
@@ -52,26 +33,10 @@ namespace FTP4ELOConfig.Tests
             }
         }
 
-        private FormMain Open()
-        {
-            Program.ServerConfig = ServerConfig.FromFile(ServerXml);
-            FormMain form = new FormMain();
-            form.Show();
-            Application.DoEvents();
-            return form;
-        }
-
         private void Change()
         {
             Program.ServerConfig.ImportDirectories[0].Alias = "Orders";
             Program.ServerConfig.SetDirty();
-        }
-
-        public void Dispose()
-        {
-            XtraMessageBox.Answer = null;
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                form.Dispose();
         }
 
         [Fact]
@@ -116,7 +81,7 @@ namespace FTP4ELOConfig.Tests
             Change();
             m_answer = answer;
             Field<BarButtonItem>(form, "btnClose").PerformClick();
-            Assert.Equal(new[] { "Do you want to save changes?" }, m_asked);
+            Assert.Equal(new[] { "Do you want to save changes?" }, m_said);
             Assert.Equal(closed, form.IsDisposed);
             Assert.Equal(saved, File.ReadAllText(ServerXml).Contains("Orders"));
         }
@@ -129,12 +94,12 @@ namespace FTP4ELOConfig.Tests
                 Change();
                 Field<BarButtonItem>(form, "btnSave").PerformClick();
                 Pump(() => false, 1500);
-                Assert.Empty(m_asked);
+                Assert.Empty(m_said);
 
                 File.WriteAllText(ServerXml, Xml("Payments"));
-                Pump(() => m_asked.Count > 0, 5000);
-                Assert.NotEmpty(m_asked);
-                Assert.All(m_asked, q => Assert.StartsWith("Server.xml has been modified by another user.", q));
+                Pump(() => m_said.Count > 0, 5000);
+                Assert.NotEmpty(m_said);
+                Assert.All(m_said, q => Assert.StartsWith("Server.xml has been modified by another user.", q));
                 Assert.Equal("Payments", Program.ServerConfig.ImportDirectories[0].Alias);
             }
         }
@@ -152,18 +117,7 @@ namespace FTP4ELOConfig.Tests
                 Assert.All(jvm.ItemLinks, l => Assert.StartsWith("http://www.updates.example/downloads/", ((LinkURL)l.Item.Tag).File));
 
                 string aboutText = null;
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
-                timer.Tick += (sender, e) =>
-                {
-                    FormAbout about = Application.OpenForms.OfType<FormAbout>().FirstOrDefault();
-                    if (about != null)
-                    {
-                        aboutText = about.Text;
-                        about.Close();
-                    }
-                };
-                Field<BarButtonItem>(form, "btnAbout").PerformClick();
-                timer.Dispose();
+                Answer(() => Field<BarButtonItem>(form, "btnAbout").PerformClick(), about => { aboutText = about.Text; about.Close(); });
                 Assert.Equal("About FTP4ELO", aboutText);
             }
         }

@@ -1,11 +1,12 @@
 using Belveza.Ftp4Elo.Configuration;
-using Belveza.Ftp4Elo.Configuration.UI.Forms;
+using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,40 +16,11 @@ using Xunit;
 namespace FTP4ELOConfig.Tests
 {
     // Tree, dock panels, New/Edit/Delete on the real FormMain (needs DISPLAY).
-    public class NavigationTests : IDisposable
+    public class NavigationTests : FormMainTest
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "ftp4elo-" + Guid.NewGuid());
-        private DialogResult m_answer = DialogResult.Yes;
-
-        public NavigationTests()
+        public NavigationTests() : base("<Server><ImportDirectories><ImportDir><Alias>Invoices</Alias></ImportDir><ImportDir><Alias>Orders</Alias></ImportDir></ImportDirectories></Server>")
         {
-            Directory.CreateDirectory(m_dir);
-            File.WriteAllText(ServerXml, "<Server><ImportDirectories><ImportDir><Alias>Invoices</Alias></ImportDir><ImportDir><Alias>Orders</Alias></ImportDir></ImportDirectories></Server>");
             File.WriteAllText(Path.Combine(m_dir, "mail.json"), "{}");
-            Environment.CurrentDirectory = m_dir;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-            XtraMessageBox.Answer = (t, c, b) => m_answer;
-        }
-
-        private string ServerXml => Path.Combine(m_dir, "Server.xml");
-
-        public void Dispose()
-        {
-            XtraMessageBox.Answer = null;
-            FormObjectEdit.Answer = null;
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                form.Dispose();
-        }
-
-        private static T Field<T>(FormMain form, string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-
-        private FormMain Open()
-        {
-            Program.ServerConfig = ServerConfig.FromFile(ServerXml);
-            FormMain form = new FormMain();
-            form.Show();
-            Application.DoEvents();
-            return form;
         }
 
         private static Control Choose(FormMain form, string caption)
@@ -68,6 +40,13 @@ namespace FTP4ELOConfig.Tests
         }
 
         private static void Click(FormMain form, string item) => Field<BarButtonItem>(form, item).PerformClick();
+
+        // Clicks the item and answers the job editor: change, then OK or Cancel.
+        private static void Edit(FormMain form, string item, Action<ImportDir> change, bool ok = true) => Answer(() => Click(form, item), f =>
+        {
+            change((ImportDir)f.Controls.OfType<PropertyGrid>().Single().SelectedObject);
+            ((Button)(ok ? f.AcceptButton : f.CancelButton)).PerformClick();
+        });
 
         [Fact]
         public void Tree_ShowsParts_ChoosingOpensOrBringsForward()
@@ -93,13 +72,11 @@ namespace FTP4ELOConfig.Tests
                 Control jobs = Choose(form, "Import jobs");
                 Assert.True(edit.Enabled);
 
-                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "Payments"; ((ImportDir)job).Path = "/in"; return DialogResult.OK; };
-                Click(form, "btnNew");
-                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "Invoices2"; return DialogResult.OK; };
+                Edit(form, "btnNew", job => { job.Alias = "Payments"; job.Path = "/in"; });
                 Select(jobs, 0);
                 int redrawn = -1;
                 ((BindingSource)((DataGridView)jobs.Controls[0]).DataSource).ListChanged += (s, e) => redrawn = e.NewIndex;
-                Click(form, "btnEdit");
+                Edit(form, "btnEdit", job => job.Alias = "Invoices2");
                 Assert.Equal(0, redrawn);
                 Select(jobs, 1);
                 Click(form, "btnDelete");
@@ -117,9 +94,8 @@ namespace FTP4ELOConfig.Tests
             using (FormMain form = Open())
             {
                 Select(Choose(form, "Import jobs"), 0);
-                FormObjectEdit.Answer = job => { ((ImportDir)job).Alias = "X"; return DialogResult.Cancel; };
                 m_answer = DialogResult.No;
-                Click(form, button);
+                Edit(form, button, job => job.Alias = "X", false);
                 Assert.Equal(new[] { "Invoices", "Orders" }, Program.ServerConfig.ImportDirectories.Select(d => d.Alias));
                 Assert.False(Program.ServerConfig.IsDirty);
             }
@@ -179,7 +155,13 @@ namespace FTP4ELOConfig.Tests
             {
                 Choose(form, "Import jobs");
                 Choose(form, "mail");
-                typeof(FormMain).GetMethod("CloseAllDockTabs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                DockManager docks = Field<DockManager>(form, "dockManager1");
+                DXMenuItem closeAll = null;
+                docks.PopupMenuShowing += (sender, e) => closeAll = e.Menu.Items.Last();
+                TabControl tabs = (TabControl)docks.ActivePanel.Parent.Parent;
+                Rectangle tab = tabs.GetTabRect(1);
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tabs, new object[] { new MouseEventArgs(MouseButtons.Right, 1, tab.X + 2, tab.Y + 2, 0) });
+                ((EventHandler)typeof(DXMenuItem).GetField("Click", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(closeAll))(closeAll, EventArgs.Empty);
                 Assert.Equal(new[] { "Navigation" }, Tabs(form));
             }
         }

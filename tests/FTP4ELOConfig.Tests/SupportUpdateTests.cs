@@ -1,40 +1,33 @@
-using Belveza.Forms;
 using Belveza.Ftp4Elo.Configuration;
 using Belveza.Ftp4Elo.Configuration.UI;
-using DevExpress.XtraEditors;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
 namespace FTP4ELOConfig.Tests
 {
     // Support, update and JDK jobs on the real FormMain (needs DISPLAY).
-    public class SupportUpdateTests : IDisposable
+    public class SupportUpdateTests : FormMainTest
     {
-        private readonly string m_dir = Path.GetTempPath() + Guid.NewGuid(), m_extracted = Path.GetTempPath() + "ddi4elo_9.1.0.0_20250301";
-        private readonly List<string> m_said = new List<string>();
+        private readonly string m_extracted = Path.GetTempPath() + "ddi4elo_9.1.0.0_20250301";
         private readonly DownloadServer.Server m_server;
         private readonly string m_tool = Ftp4EloConfigDashboard.SupportToolPath, m_recorder = typeof(RecordingTool.Program).Assembly.Location;
 
-        public SupportUpdateTests()
+        public SupportUpdateTests() : base("<Server />")
         {
             Clean();
-            Environment.CurrentDirectory = Path.GetTempPath(); // another test's folder may be gone
             Zip("ddi4elo/old/ddi4elo_0.5.0.0_20200101.zip", "a");
             Zip("ddi4elo/ddi4elo_9.1.0.0_20250301.zip", "UpdateInstaller.exe");
             Zip("ddi4elo/beta/ddi4elo_9.2.0.0_20250401.zip", "a");
             Zip("jdk/jdk-17.0.12_windows-x64.zip", "jdk-17.0.12/a");
             Zip("jdk/jdk-21.0.4_windows-x64.zip", "jdk-21.0.4/a", "b/c");
-            Directory.CreateDirectory(m_dir + "/conf/server");
-            File.WriteAllText(m_dir + "/conf/server/Server.xml", "<Server />");
-            XtraMessageBox.Answer = (text, c, b) => { m_said.Add(text); return DialogResult.Yes; };
             m_server = new DownloadServer.Server(m_dir + "/dl", 0);
             m_server.Start();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + m_server.Port);
@@ -43,15 +36,18 @@ namespace FTP4ELOConfig.Tests
                 AppDomain.CurrentDomain.ExecuteAssembly(m_recorder);
         }
 
-        public void Dispose()
+        protected override string ServerXml => m_dir + "/conf/server/Server.xml"; // logs are found from the home above conf/server
+
+        public override void Dispose()
         {
             m_server.Stop();
+            base.Dispose();
             Clean();
         }
 
         private void Clean()
         {
-            foreach (string dir in new[] { m_dir, m_extracted, Ftp4EloGlobals.JavaPath, Ftp4EloGlobals.RepositoryPath, Ftp4EloGlobals.BinPath, Ftp4EloGlobals.ConfigPath })
+            foreach (string dir in new[] { m_extracted, Ftp4EloGlobals.JavaPath, Ftp4EloGlobals.RepositoryPath, Ftp4EloGlobals.BinPath, Ftp4EloGlobals.ConfigPath })
                 if (Directory.Exists(dir))
                     Directory.Delete(dir, true);
         }
@@ -69,22 +65,12 @@ namespace FTP4ELOConfig.Tests
 
         private void Click(string handler, Action<Form> answer)
         {
-            Program.ServerConfig = ServerConfig.FromFile(m_dir + "/conf/server/Server.xml");
-            using (FormMain form = new FormMain())
-            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Enabled = true })
-            {
-                timer.Tick += (sender, e) =>
+            using (FormMain form = Open())
+                Answer(() => typeof(FormMain).GetMethod("btn" + handler + "_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[2]), dialog =>
                 {
-                    Form dialog = Application.OpenForms.OfType<OptionDialog>().FirstOrDefault(f => f.Visible);
-                    if (dialog != null)
-                    {
-                        timer.Stop();
-                        answer(dialog);
-                        dialog.DialogResult = DialogResult.OK;
-                    }
-                };
-                typeof(FormMain).GetMethod("btn" + handler + "_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[2]);
-            }
+                    answer(dialog);
+                    dialog.DialogResult = DialogResult.OK;
+                });
         }
 
         private static string Read(string log) => SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllText(log) != "", 15000) ? File.ReadAllText(log) : null;

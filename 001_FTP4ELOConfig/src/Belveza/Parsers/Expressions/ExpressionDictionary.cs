@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Belveza.Parsers.Expressions
 {
     /// <summary>
-    /// Named parameters of expressions. Filled by SysEnvironment (issue 6: FTP4ELOConfig: File menu exports, import of jobs, and documentation).
+    /// Named parameters of expressions. Filled by SysEnvironment.
     /// </summary>
     public class ExpressionDictionary : Dictionary<string, object>
     {

@@ -33,11 +33,7 @@ namespace Belveza.Ftp4Elo.Configuration.UI
         public TreeListNode RootNode
         {
             get { return m_rootNode; }
-            set
-            {
-                m_rootNode = value;
-                m_rootNode.SetValue(0, string.Format("{0} Configuration", Branding.ProductName));
-            }
+            set { m_rootNode = value; }
         }
 
         public DockManager DockManager { get; set; }

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -11,9 +10,6 @@ namespace Belveza.Ftp4Elo.Configuration.UI.Forms
     /// </summary>
     public class FormObjectEdit : Form
     {
-        // Test hook: when set, it answers (the copy to edit) in place of the shown dialog.
-        public static Func<object, DialogResult> Answer;
-
         private FormObjectEdit(string caption, object value)
         {
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
@@ -39,8 +35,6 @@ namespace Belveza.Ftp4Elo.Configuration.UI.Forms
             StringWriter writer = new StringWriter();
             serializer.Serialize(writer, value);
             T copy = (T)serializer.Deserialize(new StringReader(writer.ToString()));
-            if (Answer != null)
-                return Answer(copy) == DialogResult.OK ? copy : null;
             using (FormObjectEdit form = new FormObjectEdit(caption, copy))
             {
                 return form.ShowDialog(owner) == DialogResult.OK ? copy : null;
