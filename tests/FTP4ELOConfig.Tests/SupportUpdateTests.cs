@@ -6,8 +6,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 

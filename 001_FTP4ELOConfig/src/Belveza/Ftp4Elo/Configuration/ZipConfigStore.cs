@@ -14,7 +14,8 @@ namespace Belveza.Ftp4Elo.Configuration
         /// </summary>
         public static void Build(string configDir, string zipFile, string basePath)
         {
-            string[] files = Directory.GetFiles(configDir, "*", SearchOption.AllDirectories).Where(f => Path.GetFullPath(f) != Path.GetFullPath(zipFile)).ToArray();
+            string target = Path.GetFullPath(zipFile);
+            string[] files = Directory.GetFiles(configDir, "*", SearchOption.AllDirectories).Where(f => Path.GetFullPath(f) != target).ToArray();
             new ZipUtils().ProcessFiles(files, zipFile, basePath ?? configDir);
         }
     }
