@@ -120,9 +120,10 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
 
                         if(!String.IsNullOrEmpty(usdnsdomain))
                         {
-                            var adUser = UserPrincipal.Current;
-
-                            m_config.MailAddress = adUser.EmailAddress;
+                            using (var adUser = UserPrincipal.Current)
+                            {
+                                m_config.MailAddress = adUser.EmailAddress;
+                            }
                         }
                     }
                     if(String.IsNullOrEmpty(m_config.MailAddress)) throw new ArgumentException("No mail address or EWS endpoint has been specified. Cannot perform AutoDiscover...");
@@ -136,7 +137,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 autodiscoverService.PreAuthenticate = true;
                 autodiscoverService.TraceEnabled = m_config.TraceAutoDiscover;
 
-                var autoDiscoverRequestResult = autodiscoverService.GetUserSettings(m_config.UserName, UserSettingName.ExternalEwsUrl);
+                var autoDiscoverRequestResult = autodiscoverService.GetUserSettings(m_config.MailAddress, UserSettingName.ExternalEwsUrl);
                 if (autoDiscoverRequestResult.Settings.Count >= 1)
                 {
                     var ewsUrl = (string)autoDiscoverRequestResult.Settings[UserSettingName.ExternalEwsUrl];
@@ -179,10 +180,10 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 {
                     foreach (X509ChainStatus status in chain.ChainStatus)
                     {
-                        if ((certificate.Subject == certificate.Issuer) &&
+                        if (IgnoreAutoDiscoverSSLError && (certificate.Subject == certificate.Issuer) &&
                            (status.Status == X509ChainStatusFlags.UntrustedRoot))
                         {
-                            // Self-signed certificates with an untrusted root are valid. 
+                            // Self-signed certificates with an untrusted root are valid only if SSL errors should be ignored.
                             continue;
                         }
                         else
@@ -198,8 +199,8 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 }
 
                 // When processing reaches this line, the only errors in the certificate chain are 
-                // untrusted root errors for self-signed certificates. These certificates are valid
-                // for default Exchange server installations, so return true.
+                // untrusted root errors for self-signed certificates, and SSL errors should be ignored.
+                // These certificates are valid for default Exchange server installations, so return true.
                 return true;
             }
             else
@@ -221,7 +222,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             Appointment appointment = new Appointment(m_service);
             // Set properties on the appointment.
             appointment.Subject = subject;
-            appointment.Body = new MessageBody("Kickoff meeting in room mailbox");
+            appointment.Body = new MessageBody(String.Empty);
             appointment.Start = startDate;
             appointment.End = endDate.Value;
             appointment.Location = location;
@@ -752,7 +753,10 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             {
                 foreach (string fname in fileNames)
                 {
-                    htAtt[Path.GetFileName(fname)] = fname;
+                    // A file name that is already taken gets a number, so that no attachment replaces another
+                    string attName = Path.GetFileName(fname);
+                    for (int n = 2; htAtt.ContainsKey(attName); n++) attName = Path.GetFileNameWithoutExtension(fname) + " (" + n + ")" + Path.GetExtension(fname);
+                    htAtt[attName] = fname;
                 }
             }
             SendEmail(subject, body, to, cc, bcc, htAtt);

@@ -21,8 +21,8 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         public static ExchangeWebConfig FromArgs(string[] args)
         {
             // Each switch is taken to be followed by its value, so the loop consumes two arguments
-            // per switch. If the last argument has no value, the args[++i] read throws
-            // IndexOutOfRangeException.
+            // per switch. A last switch with no value after it is a bare flag: a bool property
+            // becomes true, anything else null.
             ExchangeWebConfig mailConfig = new ExchangeWebConfig();                        for (int i = 0; i < args.Length; i++)//Führende - / aus den Switches rausnehmen
             {
                 string param = args[i];
@@ -38,18 +38,19 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 System.Reflection.BindingFlags.GetProperty);
                 // The property lookup ignores case, so "USERNAME" sets UserName. Values are
                 // converted with the invariant culture, so a bool switch must read "true" or
-                // "false".
+                // "false", unless it stands bare at the end.
+                string value = i + 1 < args.Length ? args[++i] : null;
                 if (pi != null)
                 {
                     // Assigning Password this way also goes through its setter and gets encrypted.
-                    pi.SetValue(mailConfig, Convert.ChangeType(args[++i], pi.PropertyType, System.Globalization.CultureInfo.InvariantCulture), null);
+                    pi.SetValue(mailConfig, value == null && pi.PropertyType == typeof(bool) ? true : Convert.ChangeType(value, pi.PropertyType, System.Globalization.CultureInfo.InvariantCulture), null);
                 }
                 else
                 {
                     // Switches that match no property are kept by name. Dictionary.Add throws if
                     // the same unknown switch appears twice, and a case-only difference counts as
                     // a duplicate.
-                    mailConfig.m_otherParameters.Add(param, args[++i]);
+                    mailConfig.m_otherParameters.Add(param, value);
                 }
             }            return mailConfig;
         }

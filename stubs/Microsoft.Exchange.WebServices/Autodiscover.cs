@@ -28,11 +28,14 @@ namespace Microsoft.Exchange.WebServices.Autodiscover
         public GetUserSettingsResponse GetUserSettings(string userSmtpAddress, params UserSettingName[] userSettingNames)
         {
             string host = Url.Host, root = Environment.GetEnvironmentVariable("EWS_STORE_ROOT");
-            string dir = root == null ? null : Path.Combine(root, host.StartsWith("autodiscover.") ? host.Substring(13) : host);
+            string domain = host.StartsWith("autodiscover.") ? host.Substring(13) : host;
+            string dir = root == null ? null : Path.Combine(root, domain);
             if (dir == null || !Directory.Exists(dir))
                 throw new WebException("The Autodiscover service couldn't be located.", WebExceptionStatus.NameResolutionFailure);
             GetUserSettingsResponse r = new GetUserSettingsResponse();
-            r.Settings[UserSettingName.ExternalEwsUrl] = new Uri(Path.GetFullPath(dir)).AbsoluteUri;
+            // a user that is no SMTP address of the domain is unknown there and gets no settings
+            if (userSmtpAddress != null && userSmtpAddress.EndsWith("@" + domain, StringComparison.OrdinalIgnoreCase))
+                r.Settings[UserSettingName.ExternalEwsUrl] = new Uri(Path.GetFullPath(dir)).AbsoluteUri;
             return r;
         }
     }

@@ -26,15 +26,16 @@ public class CallbackTests
     [InlineData(RemoteCertificateChainErrors, "none", false, false)]
     [InlineData(RemoteCertificateNameMismatch, "self", false, false)]
     [InlineData(RemoteCertificateNameMismatch, "self", true, true)]
-    [InlineData(RemoteCertificateChainErrors, "self", false, true)]
+    [InlineData(RemoteCertificateChainErrors, "self", false, false)]
+    [InlineData(RemoteCertificateChainErrors, "self", true, true)]
     [InlineData(RemoteCertificateChainErrors, "issued", false, false)]
-    public void CertificateRules(SslPolicyErrors errors, string kind, bool ignoreNameMismatch, bool expected)
+    public void CertificateRules(SslPolicyErrors errors, string kind, bool ignoreSslErrors, bool expected)
     {
         var cert = kind == "none" ? null : kind == "self" ? Make("CN=mail") : Make("CN=mail", Make("CN=CA"));
         var chain = new X509Chain();
         chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
         if (cert != null) chain.Build(cert);
-        ExchangeWebClient2.IgnoreAutoDiscoverSSLError = ignoreNameMismatch;
+        ExchangeWebClient2.IgnoreAutoDiscoverSSLError = ignoreSslErrors;
         bool valid = Probe.Cert(cert, chain, errors);
         ExchangeWebClient2.IgnoreAutoDiscoverSSLError = false;
         Assert.Equal(expected, valid);

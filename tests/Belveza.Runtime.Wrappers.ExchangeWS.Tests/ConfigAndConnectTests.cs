@@ -54,6 +54,7 @@ public class ConfigAndConnectTests : StoreTest
         Directory.CreateDirectory(Path.Combine(Root, "x.org"));
         Environment.SetEnvironmentVariable("EWS_STORE_ROOT", Root);
         Assert.Equal(new Uri(Path.Combine(Root, "x.org")), new ExchangeWebClient2(Me, "pw").Service.Url);
+        Assert.Equal(new Uri(Path.Combine(Root, "x.org")), new ExchangeWebClient2(Me, @"X\jdoe", "pw", null).Service.Url);
         Assert.ThrowsAny<Exception>(() => new ExchangeWebClient2("jdoe@fabrikam.com", "pw"));
         Assert.Throws<ArgumentException>(() => new ExchangeWebClient2(new ExchangeWebConfig()));
     }

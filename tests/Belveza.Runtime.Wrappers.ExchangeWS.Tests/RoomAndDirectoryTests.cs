@@ -9,6 +9,7 @@ public class RoomAndDirectoryTests : StoreTest
         var start = new DateTime(2030, 5, 6, 10, 0, 0);
         c.CreateAppointment("Review", start, durationInMinutes: 30, resourceAddressList: ["rhine@x.org"], requiredPersonsAddressList: [Mary]);
         c.CreateAppointment("Plan", start.AddHours(2), resourceAddressList: ["elbe@x.org"]);
+        Assert.Empty((string)Assert.Single(Items(Mary, "Calendar"))["Body"]);
         Assert.False(c.GetFreeBusyInformation("rhine@x.org", start.AddMinutes(20), durationInMinutes: 5));
         Assert.True(c.GetFreeBusyInformation("rhine@x.org", start.AddMinutes(30)));
         Assert.False(c.GetFreeBusyInformation(Mary, start));
