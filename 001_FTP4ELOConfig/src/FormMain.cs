@@ -1850,12 +1850,12 @@ namespace FTP4ELOConfig
                     string cd = http.GetResponseHeader("Content-Disposition");
                     if (!string.IsNullOrEmpty(cd))
                     {
-                        // simple parse for filename="..."
+                        // simple parse for filename="..." (or filename=... without quotes)
                         string marker = "filename=";
                         int idx = cd.LastIndexOf(marker);
                         if (idx != -1)
                         {
-                            string fname = cd.Substring(idx + marker.Length + 1);
+                            string fname = cd.Substring(idx + marker.Length).Trim('"');
                             // store the filename in a field for later retrieval
                             m_lastFileName = fname;
                         }
