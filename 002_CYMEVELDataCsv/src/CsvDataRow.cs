@@ -53,9 +53,9 @@ namespace CYMEVEL.Data.Csv {
           // matching nothing.
           if (Convert.IsDBNull(value)) value = "";
           // Single quotes are doubled so the value stays one string literal in the Select filter;
-          // the column name itself is inserted unescaped, so names with spaces or operators break
-          // the filter.
-          result = table.Select(csvset.JoinColumn + " = '" + value.ToString().Replace("'", "''") + "'");
+          // the column name is put in brackets (with \ and ] escaped), so names with spaces or
+          // operators stay one name.
+          result = table.Select("[" + csvset.JoinColumn.Replace("\\", "\\\\").Replace("]", "\\]") + "] = '" + value.ToString().Replace("'", "''") + "'");
         }
       }
 

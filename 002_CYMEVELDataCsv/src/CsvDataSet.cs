@@ -39,8 +39,9 @@ namespace CYMEVEL.Data.Csv {
           // Group 1 is taken, so the pattern needs a capturing group; without one the table name
           // becomes empty.
           if (re.IsMatch(dt.TableName)) {
-            // Extract data from filename
-            dt.TableName = re.Match(dt.TableName).Groups[1].Value;
+            // Extract data from filename; a name another table already has is not taken again
+            string tableName = re.Match(dt.TableName).Groups[1].Value;
+            if (!Tables.Contains(tableName)) dt.TableName = tableName;
           }
         }
       }

@@ -330,7 +330,8 @@ namespace CYMEVEL.Data.Csv {
                 for (int iCell = 0; iCell < colCount; iCell++) {
                   Type detectedType = typeof(string);
                   object val;
-                  string str = csv.Parser.Record[iCell];
+                  // A cell the short first row does not have is typed as a string.
+                  string str = iCell < csv.Parser.Record.Length ? csv.Parser.Record[iCell] : null;
                   if (tryGetValue(str, typeof(DateTime), out val)) detectedType = typeof(DateTime);
                   else if (tryGetValue(str, typeof(decimal), out val)) detectedType = typeof(decimal);
                   colTypes.Add(detectedType);

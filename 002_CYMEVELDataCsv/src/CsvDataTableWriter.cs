@@ -43,20 +43,14 @@ namespace CYMEVEL.Data.Csv {
         }
         // The writer leaves the stream open; the finally block disposes only a stream opened here.
         using (StreamWriter wr = new StreamWriter(outputStream, enc, 1024, true)) {
-          bool isFirstRow = true;
           string[] cols = new string[table.Columns.Count];
           int i;
+          // Write headers (a table without rows gets its header line too)
+          for (i = 0; i < table.Columns.Count; i++) {
+            cols[i] = quote + table.Columns[i].ColumnName + quote;
+          }
+          wr.WriteLine(String.Join(delimiter, cols));
           foreach (DataRow dr in table.Rows) {
-            // The header is written only before the first row, so an empty table produces an empty
-            // output with no header line.
-            if (isFirstRow) {
-              // Write headers
-              for (i = 0; i < table.Columns.Count; i++) {
-                cols[i] = quote + table.Columns[i].ColumnName + quote;
-              }
-              wr.WriteLine(String.Join(delimiter, cols));
-              isFirstRow = false;
-            }
             for (i = 0; i < cols.Length; i++) {
               object colVal = dr[i];
               // Quotes inside values are doubled (unless the quote is empty).
@@ -65,11 +59,12 @@ namespace CYMEVEL.Data.Csv {
                 cols[i] = quote + ((DateTime)colVal).ToString(cinfo) + quote;
               } else if (colVal is long || colVal is ulong || colVal is short || colVal is ushort || colVal is int || colVal is uint) {  // Pseudo check for numeric types, performance optimized
                 // Integer types are written with the current thread culture, not cinfo.
-                cols[i] = quote + Convert.ToInt64(colVal).ToString() + quote;
+                cols[i] = quote + colVal.ToString() + quote;
               } else if (colVal is float || colVal is double || colVal is decimal) { // Pseude check for double types, perfo optimized
-                // Floating and decimal values are always rounded to two decimals, e.g. 3.456
-                // becomes "3.46" in invariant culture, losing precision on re-import.
-                cols[i] = quote + Convert.ToDecimal(colVal).ToString("0.00", cinfo) + quote;
+                // Floating and decimal values get at least two decimals and keep all further ones,
+                // e.g. 2.5 becomes "2.50" and 3.456 stays "3.456" in invariant culture; NaN and
+                // infinity are written as the culture's symbols.
+                cols[i] = quote + ((IFormattable)colVal).ToString("0.00##########################", cinfo) + quote;
               } else {
                 cols[i] = quote + (String.IsNullOrEmpty(quote) ? colVal.ToString() : colVal.ToString().Replace(quote, quote + quote)) + quote;
               }

@@ -35,6 +35,9 @@ public class CsvTests : IDisposable
         Assert.Equal(DBNull.Value, t.Rows[1]["Amount"]);
         // the wide row is logged as a whole, the empty cell with its column
         Assert.Equal(new[] { "1/-1", "1/1" }, reader.ConversionErrors.Select(e => e.RowIndex + "/" + e.ColIndex));
+        // a cell the first row lacks is typed string
+        var shortFirst = Reader().Read(File("s.csv", "A;B;C\n1;x\n2;y;02.01.2024\n"));
+        Assert.Equal(new object[] { 2m, "y", "02.01.2024" }, shortFirst.Rows[1].ItemArray);
 
         var fromStream = Reader().Read(new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes("A,B\n1,x\n"))));
         Assert.Equal(2, fromStream.Columns.Count);
@@ -85,9 +88,9 @@ public class CsvTests : IDisposable
     public void DataSet_JoinsTablesAndRows()
     {
         CultureInfo.CurrentCulture = De;
-        string orders = File("orders_2024.csv", "OrderId;Customer;Note\nO'1;Ann;\nO2;Bob;x\n");
-        string items = File("items_2024.csv", "OrderId;Article\nO'1;Pen\nO'1;Ink\nO2;Cup\n");
-        var set = new CsvDataSet(new[] { orders, items }, "OrderId", tableNameRegex: "^([a-z]+)_");
+        string orders = File("orders_2024.csv", "Order Id;Customer;Note\nO'1;Ann;\nO2;Bob;x\n");
+        string items = File("items_2024.csv", "Order Id;Article\nO'1;Pen\nO'1;Ink\nO2;Cup\n");
+        var set = new CsvDataSet(new[] { orders, items }, "Order Id", tableNameRegex: "^([a-z]+)_");
         Assert.Equal(new[] { "orders", "items" }, set.Tables.Cast<DataTable>().Select(t => t.TableName));
         CsvDataRow first = set.First();
         Assert.Equal(2, set.Count());
@@ -113,6 +116,13 @@ public class CsvTests : IDisposable
         string path = Path.Combine(dir, "out.csv");
         new CsvDataTableWriter().ExportDataTable(t, path, cinfo: CultureInfo.InvariantCulture);
         Assert.Equal("\"A\";\"2.50\";\"3\"", System.IO.File.ReadAllLines(path)[1]);
+
+        var doubles = new DataTable();
+        doubles.Columns.Add("V", typeof(double));
+        doubles.Rows.Add(3.456);
+        doubles.Rows.Add(double.NaN);
+        new CsvDataTableWriter().ExportDataTable(doubles, path, cinfo: CultureInfo.InvariantCulture, quote: "");
+        Assert.Equal(new[] { "V", "3.456", "NaN" }, System.IO.File.ReadAllLines(path));
     }
 
     [Theory]
