@@ -13,7 +13,8 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
     /// GetPasswordDecrypted.
     /// </summary>
     public class ExchangeWebConfig : IExchangeWebConfig
-    {                        /// <summary>
+    {
+        /// <summary>
         /// Erzeugt ein ExchangeWebConfig Objekt direkt aus Kommandozeilenargumenten
         /// </summary>
         /// <param name="args"></param>
@@ -23,14 +24,16 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             // Each switch is taken to be followed by its value, so the loop consumes two arguments
             // per switch. A last switch with no value after it is a bare flag: a bool property
             // becomes true, anything else null.
-            ExchangeWebConfig mailConfig = new ExchangeWebConfig();                        for (int i = 0; i < args.Length; i++)//Führende - / aus den Switches rausnehmen
+            ExchangeWebConfig mailConfig = new ExchangeWebConfig();
+            for (int i = 0; i < args.Length; i++)//Führende - / aus den Switches rausnehmen
             {
                 string param = args[i];
                 // Up to two leading dashes and then one slash are removed, so "--url", "-url" and
                 // "/url" all name the Url property.
                 if (param.StartsWith("-")) param = param.Substring(1);
                 if (param.StartsWith("-")) param = param.Substring(1);
-                if (param.StartsWith("/")) param = param.Substring(1);                System.Reflection.PropertyInfo pi = typeof(ExchangeWebConfig).GetProperty(
+                if (param.StartsWith("/")) param = param.Substring(1);
+                System.Reflection.PropertyInfo pi = typeof(ExchangeWebConfig).GetProperty(
                 param,
                 System.Reflection.BindingFlags.IgnoreCase |
                 System.Reflection.BindingFlags.Instance |
@@ -52,7 +55,8 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                     // a duplicate.
                     mailConfig.m_otherParameters.Add(param, value);
                 }
-            }            return mailConfig;
+            }
+            return mailConfig;
         }
         #region private fields
         private string m_name;
@@ -63,7 +67,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         private string m_userName = null;
         private string m_userDomain = null;
         private string m_password = null;
-        private string m_sharedMailboxName = null;
+        private string m_sharedMailboxAddress = null;
         private string m_url = null;
         private string m_tenantId = null; //Bei interaktiver Authenfizierung mit dem User         
         /// <summary>
@@ -121,7 +125,9 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                     }
                 }
             }
-        }        public string GetPasswordDecrypted()
+        }
+
+        public string GetPasswordDecrypted()
         {
             // When the value is not recognized as encrypted it is returned as stored, and null or
             // empty are returned unchanged.
@@ -132,10 +138,11 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 {
                     return Belveza.Security.Utils.DecryptPassword(m_password);
                 }
-            }                        return m_password;
+            }
+            return m_password;
         }
         [System.Xml.Serialization.XmlElement("sharedmailboxaddress")]
-        public string SharedMailboxAddress { get { return m_sharedMailboxName; } set { m_sharedMailboxName = value; } }
+        public string SharedMailboxAddress { get { return m_sharedMailboxAddress; } set { m_sharedMailboxAddress = value; } }
         [System.Xml.Serialization.XmlElement("url")]
         public string Url { get { return m_url; } set { m_url = value; } }
         [System.Xml.Serialization.XmlElement("userdomain")]

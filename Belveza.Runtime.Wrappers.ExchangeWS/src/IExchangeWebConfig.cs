@@ -37,23 +37,29 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         /// <summary>
         /// Mailadresse des Absenders
         /// </summary>
-        string MailAddress { get; set; }        /// <summary>
+        string MailAddress { get; set; }
+        /// <summary>
         /// Weitere Parameter ohne eigene Eigenschaft
         /// </summary>
-        Dictionary<string, string> OtherParameters { get; }        /// <summary>
+        Dictionary<string, string> OtherParameters { get; }
+        /// <summary>
         /// Kennwort zur Anmeldung
         /// </summary>
-        string Password { get; set; }        /// <summary>
+        string Password { get; set; }
+        /// <summary>
         /// Entschlüsseltes Kennwort
         /// </summary>
         /// <returns></returns>
-        string GetPasswordDecrypted();        /// <summary>
+        string GetPasswordDecrypted();
+        /// <summary>
         /// Eingabe des Kontonamens einer Shared Mailbox
         /// </summary>
-        string SharedMailboxAddress { get; set; }        /// <summary>
+        string SharedMailboxAddress { get; set; }
+        /// <summary>
         /// Tenant-ID für die erweiterte Authentifizierung
         /// </summary>
-        string TenantId { get; set; }        /// <summary>
+        string TenantId { get; set; }
+        /// <summary>
         /// AutoDiscover protokollieren
         /// </summary>
         bool TraceAutoDiscover { get; set; }
