@@ -116,9 +116,9 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 {
                     if(useDefaultCredentials)
                     {
-                        var usdnsdomain = Environment.GetEnvironmentVariable("USERDNSDOMAIN"); // e.g. org.tld
+                        var userDnsDomain = Environment.GetEnvironmentVariable("USERDNSDOMAIN"); // e.g. org.tld
 
-                        if(!String.IsNullOrEmpty(usdnsdomain))
+                        if(!String.IsNullOrEmpty(userDnsDomain))
                         {
                             using (var adUser = UserPrincipal.Current)
                             {
@@ -281,7 +281,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         public bool GetFreeBusyInformation(String[] roomAddresses, DateTime startDate, DateTime? endDate = null, int? durationInMinutes=null)
         {
             bool ret = true;
-            var localEndDate = DateTime.Now;
+            DateTime localEndDate;
             if (!endDate.HasValue)
             {
                 if (!durationInMinutes.HasValue) durationInMinutes = 60;
@@ -348,38 +348,34 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                 lstRooms.Add(address.Address);
             }
 
-            if (roomList.Count == 0)
-            {
-            }
-
             return lstRooms;
         }
 
         public string GetMailAddress(bool forceQuery = false)
         {
-            string getMailAddress = SharedMailboxAddress;
-            if (String.IsNullOrEmpty(getMailAddress) && !String.IsNullOrEmpty(m_config.MailAddress)) getMailAddress = m_config.MailAddress;
+            string mailAddress = SharedMailboxAddress;
+            if (String.IsNullOrEmpty(mailAddress) && !String.IsNullOrEmpty(m_config.MailAddress)) mailAddress = m_config.MailAddress;
 
-            if (String.IsNullOrEmpty(getMailAddress) || forceQuery)
+            if (String.IsNullOrEmpty(mailAddress) || forceQuery)
             {
                 //Try to resolve the email address from the mailbox folder
                 var mb = GetMailbox();
                 if (mb != null)
                 {
-                    getMailAddress = mb.Address;
+                    mailAddress = mb.Address;
                 }
                 else
                 {
                     var folder = Folder.Bind(m_service, WellKnownFolderName.Inbox);
                     var alternateId = new AlternateId(IdFormat.EwsId, folder.Id.UniqueId, m_config.UserName);
-                    var id2 = m_service.ConvertId(alternateId, IdFormat.EwsId);
-                    var mailbox = ((AlternateId)id2).Mailbox;
-                    getMailAddress = mailbox.Address;
+                    var convertedId = m_service.ConvertId(alternateId, IdFormat.EwsId);
+                    var mailbox = ((AlternateId)convertedId).Mailbox;
+                    mailAddress = mailbox.Address;
 
-                    m_config.MailAddress = getMailAddress; //Cache for further use
+                    m_config.MailAddress = mailAddress; //Cache for further use
                 }
             }
-            return getMailAddress;
+            return mailAddress;
         }
 
         public Mailbox GetMailbox(String mailboxAddress=null)
@@ -387,8 +383,7 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             if (String.IsNullOrEmpty(mailboxAddress)) mailboxAddress = m_config.SharedMailboxAddress;
             if (!String.IsNullOrEmpty(mailboxAddress))
             {
-                Mailbox srvMailbox = new Mailbox(mailboxAddress);
-                return srvMailbox;
+                return new Mailbox(mailboxAddress);
             }
             else return null;
         }
@@ -500,35 +495,35 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             }
             if (subjectStrings != null && subjectStrings.Length > 0)
             {
-                List<SearchFilter> folderFilter = new List<SearchFilter>();
+                List<SearchFilter> subjectFilters = new List<SearchFilter>();
                 foreach (var subjectString in subjectStrings)
                 {
-                    folderFilter.Add(
+                    subjectFilters.Add(
                         new SearchFilter.ContainsSubstring(ItemSchema.Subject, subjectString)
                     );
                 }
 
-                if (folderFilter.Count > 1)
-                    searchFilter.Add(new SearchFilter.SearchFilterCollection(LogicalOperator.Or, folderFilter.ToArray()));
+                if (subjectFilters.Count > 1)
+                    searchFilter.Add(new SearchFilter.SearchFilterCollection(LogicalOperator.Or, subjectFilters.ToArray()));
                 else
-                    searchFilter.Add(folderFilter[0]);
+                    searchFilter.Add(subjectFilters[0]);
             }
 
 
             if (senderAddresses != null && senderAddresses.Length > 0)
             {
-                List<SearchFilter> folderFilter = new List<SearchFilter>();
+                List<SearchFilter> senderFilters = new List<SearchFilter>();
                 foreach (var senderAddress in senderAddresses)
                 {
                     var emailAdr = new EmailAddress(senderAddress);
-                    folderFilter.Add(
+                    senderFilters.Add(
                         new SearchFilter.IsEqualTo(EmailMessageSchema.From, emailAdr)
                     );
                 }
-                if (folderFilter.Count > 1)
-                    searchFilter.Add(new SearchFilter.SearchFilterCollection(LogicalOperator.Or, folderFilter.ToArray()));
+                if (senderFilters.Count > 1)
+                    searchFilter.Add(new SearchFilter.SearchFilterCollection(LogicalOperator.Or, senderFilters.ToArray()));
                 else
-                    searchFilter.Add(folderFilter[0]);
+                    searchFilter.Add(senderFilters[0]);
             }
 
             for (int nFilterType = 0; nFilterType < 2; nFilterType++)
@@ -539,9 +534,6 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
                     foreach (var filter in filterArray)
                     {
                         var filterPropDef = ExchangePropertySet.ExtendedProperties[filter];
-                        if (filterPropDef == null)
-                        {
-                        }
                         if (filterPropDef != null)
                         {
                             SearchFilter searchFltr = new SearchFilter.Exists(filterPropDef);
@@ -786,10 +778,10 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
             {
                 foreach (DictionaryEntry de in htAttachments)
                 {
-                    String att1 = Convert.ToString(de.Key);
-                    if (de.Value is String) msg.Attachments.AddFileAttachment(att1, Convert.ToString(de.Value));
-                    else if (de.Value is Stream) msg.Attachments.AddFileAttachment(att1, (Stream)de.Value);
-                    else if (de.Value is Byte[]) msg.Attachments.AddFileAttachment(att1, (Byte[])de.Value);
+                    String attachmentName = Convert.ToString(de.Key);
+                    if (de.Value is String) msg.Attachments.AddFileAttachment(attachmentName, Convert.ToString(de.Value));
+                    else if (de.Value is Stream) msg.Attachments.AddFileAttachment(attachmentName, (Stream)de.Value);
+                    else if (de.Value is Byte[]) msg.Attachments.AddFileAttachment(attachmentName, (Byte[])de.Value);
                 }
             }
             SendEmail(msg);
@@ -853,14 +845,12 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
         /// <returns></returns>
         public Folder GetSpecialFolder(WellKnownFolderName folder, String mailboxName)
         {
-            FolderId fdid = null;
-            Folder fld = null;
+            FolderId fdid;
             if (!string.IsNullOrEmpty(mailboxName))
                 fdid = new FolderId(folder, mailboxName);
             else
                 fdid = new FolderId(folder);
-            fld = Folder.Bind(m_service, fdid, ExchangePropertySet.DefaultFolder);
-            return fld;
+            return Folder.Bind(m_service, fdid, ExchangePropertySet.DefaultFolder);
         }
 
         /// <summary>
@@ -900,8 +890,8 @@ namespace Belveza.Runtime.Wrappers.ExchangeWS
 
             emailMessage.MimeContent = new MimeContent("UTF-8", emailData);
 
-            var PR_CDO_APPT_SEQ_TIME = new ExtendedPropertyDefinition(3591, MapiPropertyType.Integer);
-            emailMessage.SetExtendedProperty(PR_CDO_APPT_SEQ_TIME, 1); // Hides private data from the delegate
+            var PR_MESSAGE_FLAGS = new ExtendedPropertyDefinition(3591, MapiPropertyType.Integer);
+            emailMessage.SetExtendedProperty(PR_MESSAGE_FLAGS, 1); // Read, and not unsent: the uploaded mail is no draft
             emailMessage.Save(targetFolderId);
         }
 
