@@ -41,7 +41,7 @@ namespace CYMEVEL.Data.Csv {
               // Fallback for tables renamed by the regex in CsvDataSet or loaded under a longer
               // file name; the first table in collection order whose name starts with the given
               // text wins, so overlapping prefixes pick whichever was added first.
-              if (((DataTable)dt).TableName.StartsWith(tableName)) {
+              if (dt.TableName.StartsWith(tableName)) {
                 table = dt;
                 break;
               }

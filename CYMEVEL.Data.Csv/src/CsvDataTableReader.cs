@@ -252,7 +252,7 @@ namespace CYMEVEL.Data.Csv {
       bool bSetId = !string.IsNullOrEmpty(m_rowIdColumnName);
       // Offset between record cells and table columns: 1 when an id column is prepended, otherwise
       // 0.
-      int iCellCount = (string.IsNullOrEmpty(m_rowIdColumnName) ? 0 : 1);
+      int iCellOffset = (string.IsNullOrEmpty(m_rowIdColumnName) ? 0 : 1);
 
       // Reset consersion errors
       m_conversionErrors.Clear();
@@ -347,11 +347,11 @@ namespace CYMEVEL.Data.Csv {
                   colTypes.Insert(0, typeof(int));
                 } else {
                   bSetId = false;
-                  iCellCount = 0;
+                  iCellOffset = 0;
                 }
               }
               for (int i = 0; i < headers.Count; i++) {
-                table.Columns.Add((string)headers[i], colTypes[i]);
+                table.Columns.Add(headers[i], colTypes[i]);
               }
               // The primary key requires unique values; duplicate ids in a file column or in an
               // "ID" column make Rows.Add throw.
@@ -362,19 +362,19 @@ namespace CYMEVEL.Data.Csv {
             // A fresh buffer per row: cells the row does not have stay null and become DBNull.
             currentRowValues = new object[table.Columns.Count];
             int vals = csv.Parser.Record.Length;
-            vals += iCellCount;
+            vals += iCellOffset;
             // Extra cells beyond the table width are dropped and the row is logged with only its
             // RowIndex set.
             if (vals > table.Columns.Count) {
               vals = table.Columns.Count;
-              // Add Conversion error at 
+              // Add a conversion error for the row
               m_conversionErrors.Add(new CsvConversionError() { RowIndex = rowCounter });
             }
             // Set primary key?
             if (bSetId) currentRowValues[0] = rowCounter;
-            for (int i = iCellCount; i < vals; i++) {
-              object value = DBNull.Value;
-              string curVal = csv.Parser.Record[i - iCellCount];
+            for (int i = iCellOffset; i < vals; i++) {
+              object value;
+              string curVal = csv.Parser.Record[i - iCellOffset];
               // ColIndex is the table column index, which includes the id column offset when one
               // is generated.
               if (!tryGetValue(curVal, returnTable.Columns[i].DataType, out value)) {

@@ -53,8 +53,6 @@ namespace CYMEVEL.Data.Csv {
           foreach (DataRow dr in table.Rows) {
             for (i = 0; i < cols.Length; i++) {
               object colVal = dr[i];
-              // Quotes inside values are doubled (unless the quote is empty).
-              if (Convert.IsDBNull(colVal)) colVal = DBNull.Value;
               if (colVal is DateTime) {
                 cols[i] = quote + ((DateTime)colVal).ToString(cinfo) + quote;
               } else if (colVal is long || colVal is ulong || colVal is short || colVal is ushort || colVal is int || colVal is uint) {  // Pseudo check for numeric types, performance optimized
@@ -66,6 +64,7 @@ namespace CYMEVEL.Data.Csv {
                 // infinity are written as the culture's symbols.
                 cols[i] = quote + ((IFormattable)colVal).ToString("0.00##########################", cinfo) + quote;
               } else {
+                // Quotes inside values are doubled (unless the quote is empty).
                 cols[i] = quote + (String.IsNullOrEmpty(quote) ? colVal.ToString() : colVal.ToString().Replace(quote, quote + quote)) + quote;
               }
             }
