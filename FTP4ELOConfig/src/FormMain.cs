@@ -176,8 +176,8 @@ namespace FTP4ELOConfig
         private FileSystemWatcher m_serverConfigWatcher = null;
         private DateTime m_lastServerConfigWriteTime = DateTime.MinValue;
         private bool m_serverReloadPromptActive = false;
-        private string file = "layout.xml";
-        private string workspaceName1 = "Default";
+        private string layoutFile = "layout.xml";
+        private string workspaceName = "Default";
         private System.ComponentModel.IContainer components = null;
 
         private void PanelContainer1_ClosingPanel(object sender, DockPanelCancelEventArgs e)
@@ -253,16 +253,15 @@ namespace FTP4ELOConfig
 
         private void m_ftp4EloDashboard_FlagsChanged(object sender, EventArgs e)
         {
-            IContextControl contextControl = m_ftp4EloDashboard;
-            btnNew.Enabled = contextControl.SupportsAction(ContextAction.New);
-            btnDelete.Enabled = contextControl.SupportsAction(ContextAction.Delete);
-            btnEdit.Enabled = contextControl.SupportsAction(ContextAction.Edit);
+            btnNew.Enabled = m_ftp4EloDashboard.SupportsAction(ContextAction.New);
+            btnDelete.Enabled = m_ftp4EloDashboard.SupportsAction(ContextAction.Delete);
+            btnEdit.Enabled = m_ftp4EloDashboard.SupportsAction(ContextAction.Edit);
 
             btnNew.Visibility = btnNew.Enabled ? BarItemVisibility.Always : BarItemVisibility.Never;
             btnDelete.Visibility = btnDelete.Enabled ? BarItemVisibility.Always : BarItemVisibility.Never;
             btnEdit.Visibility = btnEdit.Enabled ? BarItemVisibility.Always : BarItemVisibility.Never;
 
-            miExportImportJobs.Enabled = m_ftp4EloDashboard.InnertCtxControl is ImportDirListControl;
+            miExportImportJobs.Enabled = m_ftp4EloDashboard.InnerCtxControl is ImportDirListControl;
         }
 
         private void ServerConfig_IsDirtyChanged(object sender, EventArgs e)
@@ -480,20 +479,17 @@ namespace FTP4ELOConfig
 
         private void btnDelete_ItemClick(object sender, ItemClickEventArgs e)
         {
-            IContextControl contextControl = m_ftp4EloDashboard;
-            contextControl.Execute(ContextAction.Delete);
+            m_ftp4EloDashboard.Execute(ContextAction.Delete);
         }
 
         private void btnEdit_ItemClick(object sender, ItemClickEventArgs e)
         {
-            IContextControl contextControl = m_ftp4EloDashboard;
-            contextControl.Execute(ContextAction.Edit);
+            m_ftp4EloDashboard.Execute(ContextAction.Edit);
         }
 
         private void btnNew_ItemClick(object sender, ItemClickEventArgs e)
         {
-            IContextControl contextControl = m_ftp4EloDashboard;
-            contextControl.Execute(ContextAction.New);
+            m_ftp4EloDashboard.Execute(ContextAction.New);
         }
 
         private void FormMain_KeyUp(object sender, KeyEventArgs e)
@@ -739,9 +735,9 @@ namespace FTP4ELOConfig
                                 statusDialog.ShowDialog();
 
                                 string installerArgs = string.Empty;
-                                installerArgs = installerArgs + "--postopenexe \"" + Assembly.GetEntryAssembly().Location + "\" ";
-                                installerArgs = installerArgs + "--servicename \"" + Ftp4EloConfigDashboard.ServiceName + "\" ";
-                                installerArgs = installerArgs + "--targetdir \"" + homePath.TrimEnd(new char[] { '\\' }) + "\" ";
+                                installerArgs += "--postopenexe \"" + Assembly.GetEntryAssembly().Location + "\" ";
+                                installerArgs += "--servicename \"" + Ftp4EloConfigDashboard.ServiceName + "\" ";
+                                installerArgs += "--targetdir \"" + homePath.TrimEnd(new char[] { '\\' }) + "\" ";
                                 installerArgs += "--wait";
 
                                 FileDownloadAction downloadAction = (FileDownloadAction)statusDialog.Actions[0];
@@ -879,8 +875,8 @@ namespace FTP4ELOConfig
             Ftp4EloConfigDashboard.Init();
 
             workspaceManager1.PropertySerializing += new DevExpress.Utils.PropertyCancelEventHandler(WorkspaceManager1_PropertySerializing);
-            if (workspaceManager1.LoadWorkspace(workspaceName1, file, true))
-                workspaceManager1.ApplyWorkspace(workspaceName1);
+            if (workspaceManager1.LoadWorkspace(workspaceName, layoutFile, true))
+                workspaceManager1.ApplyWorkspace(workspaceName);
 
             List<string> restoredClasses = new List<string>();
             foreach (DockPanel panel in dockManager1.Panels)
@@ -947,8 +943,8 @@ namespace FTP4ELOConfig
                 }
             }
 
-            workspaceManager1.CaptureWorkspace(workspaceName1, true);
-            workspaceManager1.SaveWorkspace(workspaceName1, file, true);
+            workspaceManager1.CaptureWorkspace(workspaceName, true);
+            workspaceManager1.SaveWorkspace(workspaceName, layoutFile, true);
         }
 
         protected override void OnLocationChanged(EventArgs e)
@@ -1141,7 +1137,7 @@ namespace FTP4ELOConfig
                     {
                         if (checkDialog.ShowDialog() == DialogResult.OK)
                         {
-                            IEnumerable<ImportDir> checkedDirs = ((object[])table.GetCheckedObjects()).Cast<ImportDir>();
+                            IEnumerable<ImportDir> checkedDirs = table.GetCheckedObjects().Cast<ImportDir>();
                             foreach (ImportDir importDir in checkedDirs)
                             {
                                 ImportDir existing = serverConfig.ImportDirectories.GetByAliasName(importDir.Alias);
@@ -1206,7 +1202,7 @@ namespace FTP4ELOConfig
 
         private void btnQueryDesigner_ItemClick(object sender, ItemClickEventArgs e)
         {
-            DataQueryManager queryManager = new DataQueryManager((string)null);
+            DataQueryManager queryManager = new DataQueryManager(null);
             CYMEVEL.Data.Common.DataSourceList dataSources = new CYMEVEL.Data.Common.DataSourceList();
 
             foreach (Belveza.Ftp4Elo.Configuration.DataSource configDataSource in ServerConfig.GetInstance().DataSources)

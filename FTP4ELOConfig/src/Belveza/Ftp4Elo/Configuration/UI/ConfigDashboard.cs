@@ -42,7 +42,7 @@ namespace Belveza.Ftp4Elo.Configuration.UI
 
         public virtual object DataSource { get; set; }
 
-        public Control InnertCtxControl { get; protected set; }
+        public Control InnerCtxControl { get; protected set; }
 
         public bool SupportsFeature(FeatureList feature)
         {

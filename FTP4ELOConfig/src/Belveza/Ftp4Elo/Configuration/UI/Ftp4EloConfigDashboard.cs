@@ -86,7 +86,7 @@ namespace Belveza.Ftp4Elo.Configuration.UI
             };
             dashboard.DockManager.ClosedPanel += (sender, e) =>
             {
-                if (e.Panel.Tag == dashboard.InnertCtxControl)
+                if (e.Panel.Tag == dashboard.InnerCtxControl)
                     dashboard.setActive(null);
             };
             dashboard.MainForm.Shown += (sender, e) => dashboard.setActive(dashboard.DockManager.ActivePanel);
@@ -160,19 +160,19 @@ namespace Belveza.Ftp4Elo.Configuration.UI
 
         private void setActive(DockPanel panel)
         {
-            InnertCtxControl = panel == null ? null : panel.Tag as Control;
+            InnerCtxControl = panel == null ? null : panel.Tag as Control;
             OnFlagsChanged();
         }
 
         public bool SupportsAction(ContextAction action)
         {
-            IContextControl control = InnertCtxControl as IContextControl;
+            IContextControl control = InnerCtxControl as IContextControl;
             return control != null && control.SupportsAction(action);
         }
 
         public void Execute(ContextAction action)
         {
-            IContextControl control = InnertCtxControl as IContextControl;
+            IContextControl control = InnerCtxControl as IContextControl;
             if (control != null)
                 control.Execute(action);
         }
